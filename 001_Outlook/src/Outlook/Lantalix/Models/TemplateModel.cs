@@ -1,0 +1,7 @@
+namespace Outlook.Lantalix.Models
+{
+    public class TemplateModel : VersionBaseModel
+    {
+        public string TemplateGroup { get; set; }
+    }
+}
