@@ -226,8 +226,9 @@ namespace AlroDor
         {
             // A language ID of 0, returned when no host exposes language settings, makes the
             // CultureInfo the invariant culture.
-            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(officeLanguageID);
-            Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(officeLanguageID);
+            var culture = officeLanguageID == 0 ? System.Globalization.CultureInfo.InvariantCulture : new System.Globalization.CultureInfo(officeLanguageID);
+            Thread.CurrentThread.CurrentCulture = culture;
+            Thread.CurrentThread.CurrentUICulture = culture;
             Log.Information("Setting Loading language '{language}'", officeLanguageID);
             // InitializeComponent runs again after the thread culture changes, so the ribbon
             // captions and tips are loaded from the resources of the Office UI language instead of

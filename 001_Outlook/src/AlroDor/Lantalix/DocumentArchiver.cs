@@ -1,8 +1,8 @@
 using Lantalix.OfficeConnector.Settings;
 using AlroDor.Estensions;
-using AlroDor.Outlook.Dialogs;
-using AlroDor.Outlook.Dialogs.Models;
-using AlroDor.Outlook.Lantalix;
+using Outlook.Dialogs;
+using Outlook.Dialogs.Models;
+using Outlook.Lantalix;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -15,6 +15,13 @@ namespace AlroDor.Lantalix
     /// </summary>
     internal class ExcelDocumentArchiver : DocumentArchiver<Excel.Application>
     {
+        public ExcelDocumentArchiver(Excel.Application application) : base(application, Settings.Excel)
+        {
+            application.WorkbookOpen += SetUniqueIdOnDocument;
+            application.NewWorkbook += SetUniqueIdOnDocument;
+            application.WorkbookActivate += Application_WorkbookActivate;
+        }
+
         private void SetUniqueIdOnDocument(Workbook Wb)
         {
             // Reuses the workbook's stored key. Only a workbook without one gets a new GUID,

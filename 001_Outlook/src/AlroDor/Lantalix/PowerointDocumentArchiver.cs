@@ -14,6 +14,13 @@ namespace AlroDor.Lantalix;
 /// </summary>
 internal class PowerointDocumentArchiver : DocumentArchiver<PowerPoint.Application>
 {
+    public PowerointDocumentArchiver(PowerPoint.Application application) : base(application, Settings.Powerpoint)
+    {
+        application.PresentationOpen += SetUniqueIdOnDocument;
+        application.NewPresentation += SetUniqueIdOnDocument;
+        application.WindowActivate += Application_WindowActivate;
+    }
+
     private void SetUniqueIdOnDocument(PowerPoint.Presentation Pres)
     {
         // Reuses a key the file already carries. Only a file without one gets a new GUID, which is

@@ -11,6 +11,13 @@ namespace AlroDor.Lantalix
 {
     internal class WordDocumentArchiver : DocumentArchiver<Word.Application>
     {
+        public WordDocumentArchiver(Word.Application application) : base(application, Settings.Word)
+        {
+            application.DocumentOpen += SetUniqueIdOnDocument;
+            application.NewDocument += SetUniqueIdOnDocument;
+            application.DocumentChange += Application_DocumentChange;
+        }
+
         /// <summary>
         /// Gets or creates the key that ties this document to its archived state.
         /// </summary>

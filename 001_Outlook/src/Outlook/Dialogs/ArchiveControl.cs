@@ -19,13 +19,7 @@ namespace Outlook.Dialogs
             , typeof(ArchiveControl)
             , new PropertyMetadata(false));
 
-        public ArchiveControl()
-        {
-            InitializeComponent();
-        }
-
         public event EventHandler ResendToLantalix;
-        public event EventHandler TemplateChanged;
 
         public bool MailMode
         {
@@ -43,13 +37,6 @@ namespace Outlook.Dialogs
             // Forwards the original sender and args so the host can react; the host rebuilds the
             // index list from this event.
             TemplateChanged?.Invoke(sender, e);
-        }
-
-        private void cbDocumentType_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            // A null or non-DocumentTypeModel selection clears the template list.
-            cbTemplate.ItemsSource = (cbDocumentType.SelectedItem as DocumentTypeModel)?.Templates;
-            Log.Logger.Debug("User changed Document Type");
         }
     }
 }

@@ -68,9 +68,8 @@ namespace Outlook.Dialogs
         private void BtnRefresh_Click(object sender, RoutedEventArgs e)
         {
             Log.Logger.Debug("Refresh state button clicked");
-            // The refresh task is not awaited, so the button returns at once and errors surface
-            // only inside the task.
-            _ = AutomationProcessor.Instance.RefreshLantalixInformation();
+            // The refresh only writes a request file, so it runs on the UI thread and returns at once.
+            AutomationProcessor.Instance.RefreshLantalixInformation();
         }
 
         private void CbMonitorEnabled_Checked(object sender, RoutedEventArgs e)

@@ -61,6 +61,18 @@ namespace Outlook.Lantalix
         public static MailManager Instance => _instance ?? (_instance = new MailManager());
 
         /// <summary>
+        /// Joins the application's ItemSend and the ItemAdd of each collected Sent folder.
+        /// </summary>
+        public void RegisterEvents()
+        {
+            AddinModule.CurrentInstance.OutlookApp.Application.ItemSend += Application_ItemSend;
+            foreach (var items in SentFolderItems.Values)
+            {
+                items.ItemAdd += SentFolder_ItemAdd;
+            }
+        }
+
+        /// <summary>
         /// Only items flagged by this machine and user are archived. The finally block clears the
         /// flag even when archiving throws, so the item is not picked up again.
         /// </summary>

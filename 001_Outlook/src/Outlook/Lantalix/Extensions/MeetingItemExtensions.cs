@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Microsoft.Office.Interop.Outlook;
 using Lantalix.OfficeConnector;
-using Lantalix.OfficeConnector.Exceptions;
 using AlroDor.Lantalix;
 
 namespace Outlook.Lantalix.Extensions

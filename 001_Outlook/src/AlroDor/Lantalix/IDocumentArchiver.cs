@@ -1,0 +1,13 @@
+using System;
+
+namespace AlroDor.Lantalix
+{
+    internal interface IDocumentArchiver
+    {
+        event EventHandler<IconState> SetButtonVisibility;
+
+        void Save();
+
+        void SetIconState(bool isArchived);
+    }
+}

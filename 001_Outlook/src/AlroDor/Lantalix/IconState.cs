@@ -1,0 +1,8 @@
+namespace AlroDor.Lantalix
+{
+    internal enum IconState
+    {
+        Active,
+        InActive
+    }
+}
