@@ -77,6 +77,12 @@ namespace AddinExpress.MSO
         public void Click(ADXRibbonControl control, object context)
         {
             var button = (ADXRibbonButton)control;
+            // Office raises no action for a disabled control.
+            if (!button.Enabled)
+            {
+                Console.Error.WriteLine($"'{button.Caption}' is disabled");
+                return;
+            }
             try
             {
                 button.RaiseOnClick(new RibbonControl(context), false);
