@@ -149,6 +149,11 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal Selection(object[] items) => _items = items;
 
+        public int Count => _items.Length;
+
+        /// <summary>1-based, as Outlook's.</summary>
+        public object this[object Index] => _items[(int)Index - 1];
+
         public IEnumerator GetEnumerator() => _items.GetEnumerator();
     }
 

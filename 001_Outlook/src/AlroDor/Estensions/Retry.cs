@@ -16,6 +16,7 @@ namespace AlroDor.Estensions
                 try
                 {
                     action();
+                    retry = false;
                 }
                 catch (Exception ex)
                 {

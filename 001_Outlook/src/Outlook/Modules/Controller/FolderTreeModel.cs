@@ -78,7 +78,7 @@ namespace Outlook.Modules.Controller
 
         /// <summary>
         /// Builds the item of the folder and, recursively, of all its subfolders. The caller keeps
-        /// and releases the folder it passes in; the subfolders are released here.
+        /// and releases the folder it passes in; no item holds on to a folder.
         /// </summary>
         public static FolderTreeModel From(Microsoft.Office.Interop.Outlook.MAPIFolder folder)
         {
@@ -101,15 +101,7 @@ namespace Outlook.Modules.Controller
             var folders = folder.Folders;
             for (var i = 1; i <= folders.Count; i++)
             {
-                var subfolder = folders[i];
-                try
-                {
-                    items.Add(From(subfolder, parent));
-                }
-                finally
-                {
-                    _ = Marshal.ReleaseComObject(subfolder);
-                }
+                items.Add(From(folders[i], parent));
             }
             return items;
         }
