@@ -215,23 +215,35 @@ namespace Microsoft.Office.Interop.Outlook
         public void SaveAsFile(string Path) => File.WriteAllBytes(Path, _data);
     }
 
+    /// <summary>Locked: the add-in's folder monitors read and write flags on a background thread.</summary>
     public class UserProperties : IEnumerable
     {
-        internal readonly List<UserProperty> List = new List<UserProperty>();
+        private readonly List<UserProperty> _list = new List<UserProperty>();
 
-        public int Count => List.Count;
+        public int Count { get { lock (_list) return _list.Count; } }
 
         /// <summary>Null when the item has no property of that name.</summary>
-        public UserProperty Find(string Name) => List.Find(p => string.Equals(p.Name, Name, StringComparison.OrdinalIgnoreCase));
+        public UserProperty Find(string Name)
+        {
+            lock (_list) return _list.Find(p => string.Equals(p.Name, Name, StringComparison.OrdinalIgnoreCase));
+        }
 
         public UserProperty Add(string Name, OlUserPropertyType Type, bool AddToFolderFields = true, object DisplayFormat = null)
         {
             var property = new UserProperty(this, Name, Type);
-            List.Add(property);
+            lock (_list) _list.Add(property);
             return property;
         }
 
-        public IEnumerator GetEnumerator() => List.ToArray().GetEnumerator();
+        internal void Remove(UserProperty property)
+        {
+            lock (_list) _list.Remove(property);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            lock (_list) return _list.ToArray().GetEnumerator();
+        }
     }
 
     public class UserProperty
@@ -251,6 +263,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         public object Value { get; set; }
 
-        public void Delete() => _owner.List.Remove(this);
+        public void Delete() => _owner.Remove(this);
     }
 }

@@ -4,9 +4,9 @@ using System.IO;
 namespace AlroDor.Tests
 {
     /// <summary>
-    /// Points ApplicationData, LocalApplicationData and the temp folder (Mono reads them from
-    /// XDG_CONFIG_HOME, XDG_DATA_HOME and TMPDIR) at a folder of this test run before the add-in
-    /// reads them. Every test class derives from it.
+    /// Points ApplicationData and LocalApplicationData (Mono reads them from XDG_CONFIG_HOME and
+    /// XDG_DATA_HOME) at a folder of this test run before the add-in reads them. Every test class
+    /// derives from it. Mono reads the temp folder once, before any test: the test command sets it.
     /// </summary>
     public abstract class TestRun
     {
@@ -18,7 +18,6 @@ namespace AlroDor.Tests
                 Directory.Delete(Folder, true);
             Set("XDG_CONFIG_HOME", "appdata");
             Set("XDG_DATA_HOME", "localappdata");
-            Set("TMPDIR", "temp");
         }
 
         private static void Set(string variable, string name)
