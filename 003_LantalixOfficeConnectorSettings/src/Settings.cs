@@ -29,7 +29,7 @@ namespace Lantalix.OfficeConnector.Settings
         internal static readonly Lazy<Settings> InternalWord = new Lazy<Settings>(() => new Settings(Target.Word));
         internal static readonly Lazy<Settings> InternalExcel = new Lazy<Settings>(() => new Settings(Target.Excel));
         internal static readonly Lazy<Settings> InternalPowerpoint = new Lazy<Settings>(() => new Settings(Target.Powerpoint));
-        internal static readonly Lazy<Settings> InternalLegacy = new Lazy<Settings>(() => new Settings(Target.Legacy));
+        internal static readonly Lazy<Settings> InternalLegacy = new Lazy<Settings>(() => new LegacySetting());
 
         private static readonly ConcurrentDictionary<string, object> FileLocks = new ConcurrentDictionary<string, object>();
 
