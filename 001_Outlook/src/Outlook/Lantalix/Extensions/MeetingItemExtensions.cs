@@ -58,7 +58,7 @@ namespace Outlook.Lantalix.Extensions
 			List<Tuple<string, FileInfo>> list = new List<Tuple<string, FileInfo>>();
 			foreach (Attachment attachment in ((_MeetingItem)meetingItem).Attachments)
 			{
-				if (attachment.IsEmbeddedImage(((_MeetingItem)meetingItem).Body) || attachment.IsEmbeddedOLE())
+				if (!attachment.IsEmbeddedImage(((_MeetingItem)meetingItem).Body) && !attachment.IsEmbeddedOLE())
 				{
 					list.Add(attachment.Save());
 				}
