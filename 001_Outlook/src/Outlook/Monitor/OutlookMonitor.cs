@@ -77,6 +77,12 @@ namespace Outlook.Monitor
 		/// </summary>
 		private void Instance_FolderWatcherChanged(object sender, FolderWatchedChangedEventArgs e)
 		{
+			// Save may have pruned the entry; then its folder is only removed.
+			if (!FolderConfig.Instance.ContainsKey(e.EntryId))
+			{
+				RemoveFolder(e.EntryId);
+				return;
+			}
 			if (Monitors.ContainsKey(e.EntryId))
 			{
 				RemoveFolder(e.EntryId);
