@@ -72,7 +72,6 @@ namespace Microsoft.Office.Interop.Excel
 
         public string Name => File.Name;
         public string Path => File.Path;
-        public bool Saved => File.Saved;
         public object CustomDocumentProperties => File.CustomDocumentProperties;
 
         public void Save() => File.Save();

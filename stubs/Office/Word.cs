@@ -87,14 +87,8 @@ namespace Microsoft.Office.Interop.Word
 
         public void Save() => File.Save();
 
-        /// <summary>Writes the document to pszFileName; with fRemember false it stays bound to its own file.</summary>
-        void IPersistFile.Save(string pszFileName, bool fRemember)
-        {
-            if (fRemember)
-                File.SaveAs(pszFileName);
-            else
-                File.SaveCopyAs(pszFileName);
-        }
+        /// <summary>Writes a copy to pszFileName; the add-in asks for copies only (fRemember false).</summary>
+        void IPersistFile.Save(string pszFileName, bool fRemember) => File.SaveCopyAs(pszFileName);
 
         void IPersistFile.GetClassID(out Guid pClassID) => throw new NotImplementedException();
         int IPersistFile.IsDirty() => throw new NotImplementedException();

@@ -108,15 +108,6 @@ namespace Microsoft.Office.Interop.Outlook
             }
             return !cancel;
         }
-
-        /// <summary>A sent item's inspector closes.</summary>
-        internal void Close(object item)
-        {
-            if (_inspector?.CurrentItem == item)
-            {
-                _inspector = null;
-            }
-        }
     }
 
     public class NameSpace

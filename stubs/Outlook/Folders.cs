@@ -211,7 +211,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public UserDefinedProperty Add(string Name, OlUserPropertyType Type, object DisplayFormat = null)
         {
-            var property = new UserDefinedProperty { Name = Name, Type = Type };
+            var property = new UserDefinedProperty { Name = Name };
             _properties.Add(property);
             return property;
         }
@@ -220,7 +220,5 @@ namespace Microsoft.Office.Interop.Outlook
     public class UserDefinedProperty
     {
         public string Name { get; internal set; }
-
-        public OlUserPropertyType Type { get; internal set; }
     }
 }

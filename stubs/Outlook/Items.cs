@@ -89,7 +89,6 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 return;
             }
-            application.Close(this);
             ReceivedTime = DateTime.Now;
             Move(Parent.Store.GetDefaultFolder(OlDefaultFolders.olFolderSentMail));
         }
@@ -151,11 +150,8 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal Recipient(string address)
         {
-            Address = address;
             PropertyAccessor = new PropertyAccessor(new Dictionary<string, object> { [PR_SMTP_ADDRESS] = address });
         }
-
-        public string Address { get; }
 
         /// <summary>Answers the SMTP address property.</summary>
         public PropertyAccessor PropertyAccessor { get; }
@@ -230,7 +226,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public UserProperty Add(string Name, OlUserPropertyType Type, bool AddToFolderFields = true, object DisplayFormat = null)
         {
-            var property = new UserProperty(this, Name, Type);
+            var property = new UserProperty(this, Name);
             lock (_list) _list.Add(property);
             return property;
         }
@@ -250,16 +246,13 @@ namespace Microsoft.Office.Interop.Outlook
     {
         private readonly UserProperties _owner;
 
-        internal UserProperty(UserProperties owner, string name, OlUserPropertyType type)
+        internal UserProperty(UserProperties owner, string name)
         {
             _owner = owner;
             Name = name;
-            Type = type;
         }
 
         public string Name { get; }
-
-        public OlUserPropertyType Type { get; }
 
         public object Value { get; set; }
 
