@@ -15,7 +15,7 @@ using Word = Microsoft.Office.Interop.Word;
 
 namespace AlroDor.Tests
 {
-    /// <summary>J11 and J12 in Word, Excel and PowerPoint, each with its own module and host.</summary>
+    /// <summary>Start-up and Save &amp; Archive in Word, Excel and PowerPoint, each with its own module and host.</summary>
     public class DocumentJobTests : TestRun
     {
         private const string Key = "UniqueKeyCustomProperty";

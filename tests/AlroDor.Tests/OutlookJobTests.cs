@@ -44,8 +44,8 @@ namespace AlroDor.Tests
         public void ArchiveFilesOnePackagePerSelectedMailAndFlagsThem()
         {
             ClearPackages();
-            var first = (MailItem)App.Deliver("Inbox\\J2", false, "ann@example.com", "bob@example.com", "First", "Body");
-            var second = (MailItem)App.Deliver("Inbox\\J2", false, "ann@example.com", "bob@example.com", "Second", "Body");
+            var first = (MailItem)App.Deliver("Inbox\\Selection", false, "ann@example.com", "bob@example.com", "First", "Body");
+            var second = (MailItem)App.Deliver("Inbox\\Selection", false, "ann@example.com", "bob@example.com", "Second", "Body");
             App.Select(first, second);
             Click("Archive");
             Assert.Equal(new[] { "First.msg", "Second.msg" }, Packages().Select(p => (string)p.Single()["Documents"].Single()["Name"]).OrderBy(n => n));
@@ -55,7 +55,7 @@ namespace AlroDor.Tests
         [Fact]
         public void MarkAsUnarchivedClearsTheFlagOfTheSelectionAndShowsItPressed()
         {
-            var mail = (MailItem)App.Deliver("Inbox\\J3", false, "ann@example.com", "bob@example.com", "Filed", "Body");
+            var mail = (MailItem)App.Deliver("Inbox\\Unarchive", false, "ann@example.com", "bob@example.com", "Filed", "Body");
             mail.SetArchiveFlag();
             var button = Module.FindControl("Mark as Unarchived");
             Assert.Equal(true, Module.GetPropertyValue(button, ADXRibbonControlPropertyType.rcpPressed, mail));
@@ -84,8 +84,8 @@ namespace AlroDor.Tests
             // A monitor's completion handler names WPF, which Mono cannot load: off xunit's context it fails unseen.
             SynchronizationContext.SetSynchronizationContext(null);
             ClearPackages();
-            var folder = App.GetOrCreateFolder("Inbox\\J6");
-            var present = (MailItem)App.Deliver("Inbox\\J6", false, "ann@example.com", "bob@example.com", "Present", "Body");
+            var folder = App.GetOrCreateFolder("Inbox\\Watched");
+            var present = (MailItem)App.Deliver("Inbox\\Watched", false, "ann@example.com", "bob@example.com", "Present", "Body");
             var button = Module.FindControl("Start/Stop Watcher");
             Module.Click(button, folder);
             Assert.True((bool)ConfigFile()[folder.EntryID]["IsEnabled"]);
@@ -95,7 +95,7 @@ namespace AlroDor.Tests
             Assert.IsType<Icon>(Module.GetPropertyValue(button, ADXRibbonControlPropertyType.rcpSuperTip, folder));
             Module.Click(button, folder);
             Assert.Equal("Start Watcher", Module.GetPropertyValue(button, ADXRibbonControlPropertyType.rcpImage, folder));
-            var later = (MailItem)App.Deliver("Inbox\\J6", false, "ann@example.com", "bob@example.com", "Later", "Body");
+            var later = (MailItem)App.Deliver("Inbox\\Watched", false, "ann@example.com", "bob@example.com", "Later", "Body");
             Assert.False(later.HasArchiveFlag());
         }
 
@@ -103,11 +103,11 @@ namespace AlroDor.Tests
         public void TheMonitorArchivesAMailDeliveredIntoAWatchedFolder()
         {
             SynchronizationContext.SetSynchronizationContext(null);
-            var folder = App.GetOrCreateFolder("Inbox\\J7");
+            var folder = App.GetOrCreateFolder("Inbox\\Monitored");
             FolderConfig.Instance.ToggleEnable(folder.EntryID);
             Scanned(folder);
             ClearPackages();
-            var mail = (MailItem)App.Deliver("Inbox\\J7", false, "ann@example.com", "bob@example.com", "New", "Body");
+            var mail = (MailItem)App.Deliver("Inbox\\Monitored", false, "ann@example.com", "bob@example.com", "New", "Body");
             Assert.True(mail.HasArchiveFlag());
             Assert.Single(Packages());
         }
@@ -150,13 +150,13 @@ namespace AlroDor.Tests
         public void ShutDownStopsTheMonitors()
         {
             SynchronizationContext.SetSynchronizationContext(null);
-            var folder = App.GetOrCreateFolder("Inbox\\J10");
+            var folder = App.GetOrCreateFolder("Inbox\\ShutDown");
             FolderConfig.Instance.ToggleEnable(folder.EntryID);
             Scanned(folder);
             Module.DisconnectFromHost();
             try
             {
-                var mail = (MailItem)App.Deliver("Inbox\\J10", false, "ann@example.com", "bob@example.com", "After shut-down", "Body");
+                var mail = (MailItem)App.Deliver("Inbox\\ShutDown", false, "ann@example.com", "bob@example.com", "After shut-down", "Body");
                 Assert.False(mail.HasArchiveFlag());
             }
             finally
