@@ -11,9 +11,9 @@ namespace Lantalix.OfficeConnector.Settings
         private Settings(Target target)
         {
             Source = target.ToString();
-            // Every target except Legacy turns on UseAutoStoreV2 here, and that writes the value
-            // to the file during construction.
-            UseAutoStoreV2 = target != Target.Legacy;
+            // Every target except Legacy has UseAutoStoreV2 on by default; the default is written
+            // only when the file holds no value, so a stored choice stays.
+            _ = GetSetting(nameof(UseAutoStoreV2), (target != Target.Legacy).ToString());
         }
 
         internal enum Target
@@ -73,12 +73,12 @@ namespace Lantalix.OfficeConnector.Settings
 
         public virtual string WatchFolder
         {
-            get => GetSetting(
-                nameof(WatchFolder),
+            // The fallback is not written to the file, so Active stays false until a folder is set.
+            get => GetSetting(nameof(WatchFolder), null) ??
                 Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
                    "Lantalix3",
-                   "Watchfolder." + Source));
+                   "Watchfolder." + Source);
 
             set => SetSetting(nameof(WatchFolder), value);
         }

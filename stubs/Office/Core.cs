@@ -29,9 +29,17 @@ namespace Microsoft.Office.Core
 
     public class DocumentProperty
     {
+        private object _value;
+
         public string Name { get; set; }
         public MsoDocProperties Type { get; set; }
-        public object Value { get; set; }
+
+        /// <summary>A Float property keeps its value as a double, as Office does.</summary>
+        public object Value
+        {
+            get => _value;
+            set => _value = Type == MsoDocProperties.msoPropertyTypeFloat ? Convert.ToDouble(value) : value;
+        }
     }
 
     public class DocumentProperties

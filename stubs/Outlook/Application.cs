@@ -64,11 +64,12 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>
         /// Host side: delivers a new mail (or meeting) into the folder, made on first use, and raises
         /// the folder's ItemAdd. The recipients are the addresses of <paramref name="to"/>, split on ';' and ','.
+        /// A null <paramref name="from"/> makes an item without a sender, as a draft is.
         /// </summary>
         public OutlookItem Deliver(string folderPath, bool meeting, string from, string to, string subject, string body, params string[] attachmentPaths)
         {
             OutlookItem item = meeting ? new MeetingItem() : (OutlookItem)new MailItem();
-            item.Sender = new AddressEntry(from);
+            item.Sender = from == null ? null : new AddressEntry(from);
             item.To = to;
             foreach (var address in to.Split(';', ',').Select(a => a.Trim()).Where(a => a.Length > 0))
             {

@@ -38,9 +38,10 @@ namespace Microsoft.Office.Interop.Outlook
 
         public string BCC { get; set; } = "";
 
+        /// <summary>Null for an item not yet sent, such as a draft.</summary>
         public AddressEntry Sender { get; internal set; }
 
-        public string SenderEmailAddress => Sender.Address;
+        public string SenderEmailAddress => Sender?.Address ?? "";
 
         public Recipients Recipients { get; } = new Recipients();
 
@@ -150,8 +151,11 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal Recipient(string address)
         {
+            Address = address;
             PropertyAccessor = new PropertyAccessor(new Dictionary<string, object> { [PR_SMTP_ADDRESS] = address });
         }
+
+        public string Address { get; }
 
         /// <summary>Answers the SMTP address property.</summary>
         public PropertyAccessor PropertyAccessor { get; }

@@ -104,5 +104,14 @@ namespace AlroDor.Tests
             Assert.Equal("k", properties.GetProperty<string>(Key, null));
             Assert.Equal(MsoDocProperties.msoPropertyTypeString, properties[Key].Type);
         }
+
+        [Fact]
+        public void AFloatPropertyIsSetAgainAndRead()
+        {
+            var properties = new DocumentProperties();
+            properties.SetProperty("Ratio", 0.5f);
+            Assert.Equal(0.25f, properties.SetProperty("Ratio", 0.25f));
+            Assert.Equal(0.25f, properties.GetProperty("Ratio", 0f));
+        }
     }
 }

@@ -46,7 +46,8 @@ namespace AlroDor.Tests
             ClearPackages();
             var first = (MailItem)App.Deliver("Inbox\\Selection", false, "ann@example.com", "bob@example.com", "First", "Body");
             var second = (MailItem)App.Deliver("Inbox\\Selection", false, "ann@example.com", "bob@example.com", "Second", "Body");
-            App.Select(first, second);
+            // An item of another kind, such as a contact, is passed over and the rest are filed.
+            App.Select(first, new object(), second);
             Click("Archive");
             Assert.Equal(new[] { "First.msg", "Second.msg" }, Packages().Select(p => (string)p.Single()["Documents"].Single()["Name"]).OrderBy(n => n));
             Assert.True(first.HasArchiveFlag() && second.HasArchiveFlag());

@@ -53,6 +53,23 @@ namespace AlroDor.Tests
         }
 
         [Fact]
+        public void AMailWithoutSenderMeetsTheFromFilterAsAnEmptyAddress()
+        {
+            SynchronizationContext.SetSynchronizationContext(null);
+            ClearPackages();
+            var folder = App.GetOrCreateFolder("Inbox\\" + Guid.NewGuid());
+            var model = Config.GetModel(folder.EntryID);
+            model.IsEnabled = model.IsFiltered = true;
+            model.Filter.From.Type = FilterType.NotContains;
+            model.Filter.From.FilterText = "@";
+            Config.Save();
+            OutlookJobTests.Scanned(folder);
+            var draft = (MailItem)App.Deliver(folder.FullFolderPath, false, null, "bob@example.com", "Draft", "Body");
+            Assert.True(draft.HasArchiveFlag());
+            Assert.Single(Packages());
+        }
+
+        [Fact]
         public void SubfoldersAreWatchedUnlessTheyHaveAnEntryOfTheirOwn()
         {
             SynchronizationContext.SetSynchronizationContext(null);

@@ -154,6 +154,26 @@ namespace AlroDor.Tests
 
             Assert.Equal(new[] { "Order 7", "ann@example.com", "bob@example.com; carl@example.com", "dora@example.com", "", "bob@example.com; carl@example.com", "typed" },
                 model.GetIndexes(mail).Select(i => i.Data));
+
+            var meeting = App.Deliver("Inbox\\Indexes", true, "ann@example.com", "bob@example.com; carl@example.com", "Meeting", "Body", Attachment("a.txt"));
+            var draft = App.Deliver("Drafts", false, null, "bob@example.com", "Draft", "Body");
+            var others = new ArchiveModel
+            {
+                Indexes = { Index(new IndexFetching { MailTo = true }), Index(new IndexFetching { MailAttachment = true }), Index(new IndexFetching { MailSender = true }) }
+            };
+            Assert.Equal(new[] { "bob@example.com; carl@example.com", "a.txt", "ann@example.com" }, others.GetIndexes(meeting).Select(i => i.Data));
+            Assert.Equal(new[] { "bob@example.com", "", "" }, others.GetIndexes(draft).Select(i => i.Data));
+        }
+
+        [Fact]
+        public void FilingAFileKeepsTheFile()
+        {
+            var path = Attachment("report.txt");
+
+            Assert.True(AutomationProcessor.Instance.SaveAutostore(new FileInfo(path), new ArchiveModel { ArchiveOption = ArchiveOption.Document }));
+
+            Assert.Equal("report.txt=bytes of report.txt", Document(Packages().Single().Single()["Documents"].Single()));
+            Assert.True(File.Exists(path));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using Xunit;
 using Settings = Lantalix.OfficeConnector.Settings.Settings;
@@ -15,6 +16,10 @@ namespace AlroDor.Tests
         private static string[] Entries(Settings settings) => XDocument.Load(settings.ConfigPath).Descendants("add")
             .Select(e => e.Attribute("key").Value + "=" + e.Attribute("value").Value).ToArray();
 
+        /// <summary>The host's settings as a new start of the program reads them.</summary>
+        private static Settings Restarted(Settings settings) => (Settings)Activator.CreateInstance(typeof(Settings), BindingFlags.NonPublic | BindingFlags.Instance, null,
+            new[] { Enum.Parse(typeof(Settings).GetNestedType("Target", BindingFlags.NonPublic), settings.Source) }, null);
+
         private static void Write(Settings settings, string entries) =>
             File.WriteAllText(settings.ConfigPath, $"<configuration><appSettings>{entries}</appSettings></configuration>");
 
@@ -25,8 +30,10 @@ namespace AlroDor.Tests
             var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Lantalix3", "Watchfolder.Word");
             Assert.Equal(folder, word.WatchFolder);
             word.ShowArchiveWindow = true;
-            Assert.Equal(new[] { "UseAutoStoreV2=True", "WatchFolder=" + folder, "ShowArchiveWindow=True" }, Entries(word));
+            Assert.Equal(new[] { "UseAutoStoreV2=True", "ShowArchiveWindow=True" }, Entries(word));
             Assert.False(Settings.Excel.ShowArchiveWindow);
+            word.UseAutoStoreV2 = false;
+            Assert.False(Restarted(word).UseAutoStoreV2);
 
             File.Delete(word.ConfigPath);
             Assert.Equal(Guid.Empty, word.DefaultTemplate);
@@ -62,6 +69,7 @@ namespace AlroDor.Tests
         {
             var powerpoint = Settings.Powerpoint;
             File.Delete(powerpoint.ConfigPath);
+            _ = powerpoint.WatchFolder;
             Assert.False(powerpoint.Active);
             powerpoint.WatchFolder = "/set";
             Assert.True(powerpoint.Active);

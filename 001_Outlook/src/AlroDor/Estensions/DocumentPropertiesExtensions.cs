@@ -24,7 +24,8 @@ namespace AlroDor.Estensions
                     // A missing name is expected as ArgumentException, which falls through to Add.
                     var documentp = properties[name];
                     // A stored value of another type fails the cast. That exception is not caught.
-                    var docv = (T)documentp.Value;
+                    // Office keeps a Float property as a double, so a float is converted back.
+                    var docv = (T)(typeof(T) == typeof(float) ? Convert.ChangeType(documentp.Value, typeof(T)) : documentp.Value);
                     if (!docv.Equals(value))
                     {
                         documentp.Value = value;
@@ -65,7 +66,8 @@ namespace AlroDor.Estensions
                 try
                 {
                     //this may not throw... but can throw exception. Not sure why
-                    return (T)properties[name].Value;
+                    var value = properties[name].Value;
+                    return (T)(typeof(T) == typeof(float) ? Convert.ChangeType(value, typeof(T)) : value);
                 }
                 catch (ArgumentException)
                 {

@@ -63,7 +63,7 @@ internal class PowerointDocumentArchiver : DocumentArchiver<PowerPoint.Applicati
     protected override bool SaveDocument(out string? filename)
     {
         // A presentation that is already saved is not saved again. Only its Name is returned.
-        if (Application.ActivePresentation.Saved != Microsoft.Office.Core.MsoTriState.msoCTrue)
+        if (Application.ActivePresentation.Saved != Microsoft.Office.Core.MsoTriState.msoTrue)
         {
             // An empty Path means the file has never been saved, so a location is asked for.
             if (string.IsNullOrEmpty(Application.ActivePresentation.Path))
@@ -75,6 +75,11 @@ internal class PowerointDocumentArchiver : DocumentArchiver<PowerPoint.Applicati
                 if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK && dlg.FileName != string.Empty)
                 {
                     Application.ActivePresentation.SaveAs(dlg.FileName);
+                }
+                else
+                {
+                    filename = null;
+                    return false;
                 }
             }
             else

@@ -135,6 +135,7 @@ namespace Outlook.Dialogs
                             {
                                 Folders.Add(item);
                             }
+                            GoToSelectedItem();
                         });
                         Log.Logger.Verbose("Loading {count} stores took {Elapsed}", concurrentFolders.Count, sw.Elapsed);
                     }
@@ -215,10 +216,9 @@ namespace Outlook.Dialogs
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            // CreateTree returns before the pool thread has filled Folders; the folder to preselect
+            // is searched once they are added.
             CreateTree();
-            // CreateTree returns before the pool thread has filled Folders, so this search may
-            // find nothing and then leaves the selection unchanged.
-            GoToSelectedItem();
         }
 
         /// <summary>

@@ -87,7 +87,7 @@ namespace Outlook.Lantalix
 
                     // Outlook's Selection is 1-based.
                     for (int i = 1; i <= selection.Count; i++)
-                        result[i - 1] = SaveAutostore(new List<object>() {selection[i]}, archiveModel, settings);
+                        result[i - 1] = SaveAutostore(selection[i], archiveModel, settings);
 
                     // Every item is attempted even after a failure; an empty selection returns
                     // true.
@@ -179,8 +179,8 @@ namespace Outlook.Lantalix
                         throw new ArgumentOutOfRangeException("object type not supported");
                 }
 
-                // Each gathered file is read into memory and then deleted. For a FileInfo item
-                // this is the caller's own file, not a temporary copy.
+                // Each gathered file is read into memory and then deleted, except a FileInfo item:
+                // that is the caller's own file, not a temporary copy.
                 foreach (var tuple in files)
                 {
                     documentset.Documents.Add(new DocumentData()
@@ -188,7 +188,8 @@ namespace Outlook.Lantalix
                         Name = tuple.Item1,
                         Data = tuple.Item2.ConvertToByteArray()
                     });
-                    tuple.Item2.Delete();
+                    if (!(selecteditems[i] is FileInfo))
+                        tuple.Item2.Delete();
                 }
 
                 // An item that yielded no files, such as AttachmentsOnly on a mail without
@@ -369,9 +370,8 @@ namespace Outlook.Lantalix
             if (!fileInfo.Exists)
                 return System.Text.Encoding.UTF8.GetBytes("File not found");
 
-            // The file is opened with write access as well, so a read-only file or one another
-            // process holds open for writing throws here.
-            using (FileStream stream = new FileStream(fileInfo.FullName, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+            // Read only, so a read-only file or one another program holds open can still be read.
+            using (FileStream stream = new FileStream(fileInfo.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (BinaryReader reader = new BinaryReader(stream))
                 {

@@ -189,13 +189,8 @@ namespace Outlook.Monitor
 			{
 				return;
 			}
-			try
-			{
-				ProcessFolder(fold);
-			}
-			catch
-			{
-			}
+			// An error ends the scan and reaches Searchworker_RunWorkerCompleted as e.Error.
+			ProcessFolder(fold);
 		}
 
 		private void Searchworker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -283,9 +278,10 @@ namespace Outlook.Monitor
 					foreach (Recipient recipient in mailItem.Recipients)
 					{
 						text += $"{text2}{GetSMTPAddress(recipient)}";
+						text2 = "; ";
 					}
 				}
-				if (ApplyFilter(mailItem.Sender.Address, _foldermodel.Filter.From, 0) && ApplyFilter(text, _foldermodel.Filter.To, 1) && ApplyFilter(mailItem.Subject, _foldermodel.Filter.Subject, 2))
+				if (ApplyFilter(mailItem.Sender?.Address ?? string.Empty, _foldermodel.Filter.From, 0) && ApplyFilter(text, _foldermodel.Filter.To, 1) && ApplyFilter(mailItem.Subject, _foldermodel.Filter.Subject, 2))
 				{
 					return ApplyFilter(mailItem.Body, _foldermodel.Filter.Content, 3);
 				}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Outlook.Dialogs.Models;
 using Serilog;
@@ -20,7 +21,10 @@ namespace Outlook.Monitor
 		/// <summary>
 		/// Returns true when the folder is disabled or already monitored, since there is nothing to
 		/// do. Returns false only when opening the folder or starting its monitor throws.
+		/// Synchronized, as are RemoveFolder and the change handler: the start-up work adds monitors
+		/// on a pool thread while a change may arrive.
 		/// </summary>
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public bool Addfolder(string entryId, FolderModel folder)
 		{
 			if (!folder.IsEnabled || Monitors.ContainsKey(entryId))
@@ -39,6 +43,7 @@ namespace Outlook.Monitor
 			}
 		}
 
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public void RemoveFolder(string entryid)
 		{
 			if (Monitors.ContainsKey(entryid))
@@ -75,6 +80,7 @@ namespace Outlook.Monitor
 		/// A changed folder is always rebuilt from its current config, so new filter settings take
 		/// effect. A folder that is now disabled stays unmonitored, because Addfolder skips it.
 		/// </summary>
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		private void Instance_FolderWatcherChanged(object sender, FolderWatchedChangedEventArgs e)
 		{
 			// Save may have pruned the entry; then its folder is only removed.

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using MeetingItem = Microsoft.Office.Interop.Outlook.MeetingItem;
 using MailItem = Microsoft.Office.Interop.Outlook.MailItem;
+using Recipient = Microsoft.Office.Interop.Outlook.Recipient;
+using Attachment = Microsoft.Office.Interop.Outlook.Attachment;
 
 namespace Outlook.Lantalix.Extensions
 {
@@ -56,7 +58,7 @@ namespace Outlook.Lantalix.Extensions
 
                     if (index.Fetching.MailTo)
                     {
-                        index.Data = mailItem?.To ?? meetingItem?.Recipients.ToString() ?? index.Data;
+                        index.Data = mailItem?.To ?? Join(meetingItem?.Recipients.Cast<Recipient>().Select(r => r.Address)) ?? index.Data;
                     }
 
                     // Cc and Bcc exist only on mail items. For meetings, Data keeps its value.
@@ -72,7 +74,7 @@ namespace Outlook.Lantalix.Extensions
 
                     if (index.Fetching.MailAttachment)
                     {
-                        index.Data = mailItem?.Attachments.ToString() ?? meetingItem?.Attachments.ToString() ?? index.Data;
+                        index.Data = Join((mailItem?.Attachments ?? meetingItem?.Attachments)?.Cast<Attachment>().Select(a => a.FileName)) ?? index.Data;
                     }
                 }
 
@@ -81,5 +83,8 @@ namespace Outlook.Lantalix.Extensions
 
             return indexes.ToList();
         }
+
+        /// <summary>Names as Outlook lists them in a To field, e.g. "a@example.com; b@example.com"; null gives null.</summary>
+        private static string Join(IEnumerable<string> names) => names == null ? null : string.Join("; ", names);
     }
 }

@@ -110,8 +110,9 @@ namespace Outlook.Lantalix.Extensions
             // https://learn.microsoft.com/en-us/office/vba/api/outlook.mailitem.senderemailaddress#returns-distributionlist
             // https://learn.microsoft.com/en-us/office/vba/api/outlook.mailitem.senderemailtype
 
-            if (sender.AddressEntryUserType == OlAddressEntryUserType.olExchangeUserAddressEntry
-                || sender.AddressEntryUserType == OlAddressEntryUserType.olExchangeRemoteUserAddressEntry)
+            // A mail not yet sent, such as a draft, has no Sender and takes the else branch.
+            if (sender?.AddressEntryUserType == OlAddressEntryUserType.olExchangeUserAddressEntry
+                || sender?.AddressEntryUserType == OlAddressEntryUserType.olExchangeRemoteUserAddressEntry)
             {
 
                 // For Exchange senders, SenderEmailAddress holds an Exchange address and not SMTP,
