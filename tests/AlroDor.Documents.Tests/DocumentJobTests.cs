@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using AddinExpress.MSO;
-using AlroDor.Estensions;
+using AlroDor.Extensions;
 using Microsoft.Office.Core;
 using Newtonsoft.Json.Linq;
 using Xunit;

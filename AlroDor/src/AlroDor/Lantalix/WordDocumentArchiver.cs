@@ -1,5 +1,5 @@
 using Lantalix.OfficeConnector.Settings;
-using AlroDor.Estensions;
+using AlroDor.Extensions;
 using AlroDor.Lantalix;
 using System;
 using System.IO;

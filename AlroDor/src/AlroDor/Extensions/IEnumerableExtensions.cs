@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace AlroDor.Estensions
+namespace AlroDor.Extensions
 {
     public static class IEnumerableExtensions
     {

@@ -15,7 +15,7 @@ namespace Outlook.Lantalix
     {
         public void ArchiveMailItem(MailItem mailItem)
         {
-            AlroDor.Estensions.Retry.Do(() =>
+            AlroDor.Extensions.Retry.Do(() =>
             {
                 // With no attachments there is nothing to choose, so the item is filed whole
                 // without asking.
@@ -34,7 +34,7 @@ namespace Outlook.Lantalix
 
         public void ArchiveMeetingItem(MeetingItem meetingItem)
         {
-            AlroDor.Estensions.Retry.Do(() =>
+            AlroDor.Extensions.Retry.Do(() =>
             {
                 if (meetingItem.GetAttachmentCount() == 0)
                 {
@@ -51,7 +51,7 @@ namespace Outlook.Lantalix
 
         public void ArchiveSelection(Selection selection)
         {
-            AlroDor.Estensions.Retry.Do(() =>
+            AlroDor.Extensions.Retry.Do(() =>
             {
                 // One option chosen here applies to every item of the selection.
                 if (selection.GetAttatchmentCount() == 0)

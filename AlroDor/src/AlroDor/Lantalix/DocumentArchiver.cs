@@ -1,5 +1,5 @@
 using Lantalix.OfficeConnector.Settings;
-using AlroDor.Estensions;
+using AlroDor.Extensions;
 using Outlook.Dialogs;
 using Outlook.Dialogs.Models;
 using Outlook.Lantalix;

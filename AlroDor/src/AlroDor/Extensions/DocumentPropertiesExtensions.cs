@@ -1,7 +1,7 @@
 using Microsoft.Office.Core;
 using System;
 
-namespace AlroDor.Estensions
+namespace AlroDor.Extensions
 {
     public static class DocumentPropertiesExtensions
     {

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Xml.Serialization;
 
-namespace AlroDor.Estensions
+namespace AlroDor.Extensions
 {
     public static class ObjectExtensions
     {

@@ -18,7 +18,7 @@ using Outlook.Lantalix.Models;
 using Serilog;
 using AlroDor;
 using AlroDor.Dialogs.Extensions;
-using AlroDor.Estensions;
+using AlroDor.Extensions;
 using MessageBox = System.Windows.MessageBox;
 
 namespace Outlook.Dialogs

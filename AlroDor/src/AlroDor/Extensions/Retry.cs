@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-namespace AlroDor.Estensions
+namespace AlroDor.Extensions
 {
     internal static class Retry
     {

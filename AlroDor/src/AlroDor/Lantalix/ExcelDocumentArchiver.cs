@@ -1,4 +1,4 @@
-using AlroDor.Estensions;
+using AlroDor.Extensions;
 using System;
 using System.IO;
 using System.Windows.Forms;

@@ -1,9 +1,9 @@
 using Microsoft.Office.Interop.Word;
 using Word = Microsoft.Office.Interop.Word;
 
-namespace AlroDor.Estensions
+namespace AlroDor.Extensions
 {
-    public static class WordDocumentExtensiosn
+    public static class WordDocumentExtensions
     {
         /// <summary>
         /// For string the default is null, so a missing property reads as null.

@@ -1,6 +1,6 @@
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
-namespace AlroDor.Estensions;
+namespace AlroDor.Extensions;
 
 public static class PresentationExtensions
 {

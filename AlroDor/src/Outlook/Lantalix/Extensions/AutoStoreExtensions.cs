@@ -6,7 +6,7 @@ namespace Outlook.Lantalix.Extensions
     using System.Collections.Generic;
 
 
-    public static class AutoStroreExtensions
+    public static class AutoStoreExtensions
     {
         /// <summary>
         /// A template, security or workflow without a name is treated as unset, and so is an empty

@@ -1,6 +1,6 @@
 using Excel = Microsoft.Office.Interop.Excel;
 
-namespace AlroDor.Estensions
+namespace AlroDor.Extensions
 {
     public static class WorkbookExtensions
     {

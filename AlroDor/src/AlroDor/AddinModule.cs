@@ -138,7 +138,7 @@ namespace AlroDor
                     Log.Information("Created directory '{watchfolder}'", OfficeConnectorSettings.Powerpoint.WatchFolder);
                 }
                 Log.Debug("Setting watchfolder '{setting}'", OfficeConnectorSettings.Powerpoint.WatchFolder);
-                DocumentArchiver = new Lantalix.PowerointDocumentArchiver(PowerPointApp);
+                DocumentArchiver = new Lantalix.PowerPointDocumentArchiver(PowerPointApp);
             }
             else if (OutlookApp != null)
             {
@@ -295,7 +295,7 @@ namespace AlroDor
 
             // Showing the folder settings dialog is retried through Retry.Do, so a transient
             // failure does not end the click.
-            Estensions.Retry.Do(() => DialogManager.ShowFolderSettings(folder.EntryID));
+            Extensions.Retry.Do(() => DialogManager.ShowFolderSettings(folder.EntryID));
         }
 
         private void ctxcmdArchiveMail_OnClick(object sender, IRibbonControl control, bool pressed)
@@ -339,7 +339,7 @@ namespace AlroDor
 
         private void FolderWatcherSettings_OnClick_1(object sender, IRibbonControl control, bool pressed)
         {
-            Estensions.Retry.Do(() => DialogManager.ShowFolderSettings());
+            Extensions.Retry.Do(() => DialogManager.ShowFolderSettings());
         }
 
         private void adxMarkAsUnArchived_OnClick(object sender, IRibbonControl control, bool pressed)

@@ -1,5 +1,5 @@
 using Lantalix.OfficeConnector.Settings;
-using AlroDor.Estensions;
+using AlroDor.Extensions;
 using AlroDor.Lantalix;
 using System;
 using System.IO;
@@ -12,9 +12,9 @@ namespace AlroDor.Lantalix;
 /// Keeps each presentation's archived state under a key stored in its custom document properties,
 /// so the state follows the file.
 /// </summary>
-internal class PowerointDocumentArchiver : DocumentArchiver<PowerPoint.Application>
+internal class PowerPointDocumentArchiver : DocumentArchiver<PowerPoint.Application>
 {
-    public PowerointDocumentArchiver(PowerPoint.Application application) : base(application, Settings.Powerpoint)
+    public PowerPointDocumentArchiver(PowerPoint.Application application) : base(application, Settings.Powerpoint)
     {
         application.PresentationOpen += SetUniqueIdOnDocument;
         application.NewPresentation += SetUniqueIdOnDocument;
