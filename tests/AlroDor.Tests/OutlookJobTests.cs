@@ -28,7 +28,7 @@ namespace AlroDor.Tests
         /// <summary>Waits until a new monitor's scan of the (empty) folder is done, so it cannot take a mail delivered next.</summary>
         internal static void Scanned(MAPIFolder folder)
         {
-            WaitFor(() => folder.UserDefinedProperties.Find(Lantalix.Flags.ArchvieFlag) != null);
+            WaitFor(() => folder.UserDefinedProperties.Find(Lantalix.Flags.ArchiveFlag) != null);
             Thread.Sleep(50);
         }
 

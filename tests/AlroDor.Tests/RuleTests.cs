@@ -43,10 +43,10 @@ namespace AlroDor.Tests
         {
             var folder = Directory.CreateDirectory(Path.Combine(Folder, "unique")).FullName;
             var name = Path.Combine(folder, "a.pdf");
-            Assert.Equal(name, name.ToUniquefileName());
+            Assert.Equal(name, name.ToUniqueFileName());
             File.WriteAllText(name, "");
             File.WriteAllText(Path.Combine(folder, "a(1).pdf"), "");
-            Assert.Equal(Path.Combine(folder, "a(2).pdf"), name.ToUniquefileName());
+            Assert.Equal(Path.Combine(folder, "a(2).pdf"), name.ToUniqueFileName());
         }
 
         [Fact]

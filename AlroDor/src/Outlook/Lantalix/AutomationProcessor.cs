@@ -345,7 +345,7 @@ namespace Outlook.Lantalix
         }
     }
 
-    public static class SomeExtensions
+    public static class ConversionExtensions
     {
         /// <summary>
         /// One index per view model, in the same order, with the hidden flag carried over.

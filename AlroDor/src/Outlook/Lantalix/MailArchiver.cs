@@ -25,7 +25,7 @@ namespace Outlook.Lantalix
                     return;
                 }
 
-                if (ChooseArchiveoption(out ArchiveOption archiveOption))
+                if (TryChooseArchiveOption(out ArchiveOption archiveOption))
                 {
                     ArchiveObject(mailItem, archiveOption);
                 }
@@ -42,7 +42,7 @@ namespace Outlook.Lantalix
                     return;
                 }
 
-                if (ChooseArchiveoption(out ArchiveOption archiveOption))
+                if (TryChooseArchiveOption(out ArchiveOption archiveOption))
                 {
                     ArchiveObject(meetingItem, archiveOption);
                 }
@@ -54,13 +54,13 @@ namespace Outlook.Lantalix
             AlroDor.Extensions.Retry.Do(() =>
             {
                 // One option chosen here applies to every item of the selection.
-                if (selection.GetAttatchmentCount() == 0)
+                if (selection.GetAttachmentCount() == 0)
                 {
                     ArchiveObject(selection, ArchiveOption.EmailAndAttachnemts);
                     return;
                 }
 
-                if (ChooseArchiveoption(out ArchiveOption archiveOption))
+                if (TryChooseArchiveOption(out ArchiveOption archiveOption))
                 {
                     ArchiveObject(selection, archiveOption);
                 }
@@ -98,7 +98,7 @@ namespace Outlook.Lantalix
             return DialogManager.ShowArchiveDialog(currentSettings);
         }
 
-        private bool ChooseArchiveoption(out ArchiveOption archiveOption)
+        private bool TryChooseArchiveOption(out ArchiveOption archiveOption)
         {
             var chooseArchiveDialog = new ChooseArchiveOption();
             // ShowDialog returns bool?, and only an explicit false cancels; a null result proceeds

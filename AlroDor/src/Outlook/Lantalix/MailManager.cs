@@ -118,10 +118,10 @@ namespace Outlook.Lantalix
                     break;
                 // The dialog sits in the when clause. Short-circuiting shows it only when the
                 // first two conditions hold.
-                case MeetingItem m when !m.HasArchiveOnSendFlag()
+                case MeetingItem meeting when !meeting.HasArchiveOnSendFlag()
                     && Settings.Outlook.ArchiveOnSaveOrSend
                     && MessageBox.Show(Resources.ArchiveMailQuestion, "Lantalix™", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes:
-                    m.SetArchiveOnSendFlag();
+                    meeting.SetArchiveOnSendFlag();
                     break;
 
             }

@@ -8,33 +8,33 @@ namespace Outlook.Monitor
 		/// <summary>
 		/// Hooks ItemAdd on the folder and, with IncludeSubdirectories, on each subfolder that has no
 		/// FolderConfig entry of its own, as ProcessFolder walks them. Each Items is kept in
-		/// _itemfolders so it stays referenced while its event is hooked.
+		/// _folderItems so it stays referenced while its event is hooked.
 		/// </summary>
 		private void AddEvents(MAPIFolder folder)
 		{
 			Items items = folder.Items;
 			items.ItemAdd += ArchiveItem;
-			_itemfolders[folder.EntryID] = items;
+			_folderItems[folder.EntryID] = items;
 			if (!_foldermodel.IncludeSubdirectories)
 			{
 				return;
 			}
-			foreach (MAPIFolder folder2 in folder.Folders)
+			foreach (MAPIFolder subfolder in folder.Folders)
 			{
-				if (!FolderConfig.Instance.ContainsKey(folder2.EntryID))
+				if (!FolderConfig.Instance.ContainsKey(subfolder.EntryID))
 				{
-					AddEvents(folder2);
+					AddEvents(subfolder);
 				}
 			}
 		}
 
 		private void RemoveEvents()
 		{
-			foreach (Items items in _itemfolders.Values)
+			foreach (Items items in _folderItems.Values)
 			{
 				items.ItemAdd -= ArchiveItem;
 			}
-			_itemfolders.Clear();
+			_folderItems.Clear();
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace Outlook.Monitor
 
 		private readonly FolderModel _foldermodel;
 
-		private readonly Dictionary<string, Items> _itemfolders = new Dictionary<string, Items>();
+		private readonly Dictionary<string, Items> _folderItems = new Dictionary<string, Items>();
 
 		private readonly BackgroundWorker _searchworker;
 
@@ -57,10 +57,10 @@ namespace Outlook.Monitor
 
 		private void BuildRegexCache()
 		{
-			BuildRegexCache(_foldermodel.Filter.From, 0);
-			BuildRegexCache(_foldermodel.Filter.To, 1);
-			BuildRegexCache(_foldermodel.Filter.Subject, 2);
-			BuildRegexCache(_foldermodel.Filter.Content, 3);
+			BuildRegexCache(_foldermodel.Filter.From, FROM);
+			BuildRegexCache(_foldermodel.Filter.To, TO);
+			BuildRegexCache(_foldermodel.Filter.Subject, SUBJECT);
+			BuildRegexCache(_foldermodel.Filter.Content, CONTENT);
 		}
 
 		/// <summary>
@@ -91,63 +91,63 @@ namespace Outlook.Monitor
 		/// </summary>
 		private void ArchiveItem(object Item)
 		{
-			bool flag = false;
+			bool isArchived = false;
 			MailItem mailItem = Item as MailItem;
 			if (mailItem != null)
 			{
-				flag = mailItem.HasArchiveFlag();
+				isArchived = mailItem.HasArchiveFlag();
 			}
 			else
 			{
 				MeetingItem meetingItem = Item as MeetingItem;
 				if (meetingItem != null)
 				{
-					flag = meetingItem.HasArchiveFlag();
+					isArchived = meetingItem.HasArchiveFlag();
 				}
 			}
-			if (!flag)
+			if (!isArchived)
 			{
 				if (MatchesFilter(Item))
 				{
 					AutomationProcessor.Instance.SaveAutostore(Item, _foldermodel.ArchiveModel, null);
-					if (Item is MailItem mailItem2)
+					if (Item is MailItem matchedMail)
 					{
-						ProcessMail(mailItem2);
+						ProcessMail(matchedMail);
 					}
 				}
 				else
 				{
-					MailItem mailItem3 = Item as MailItem;
-					if (mailItem3 != null)
+					MailItem unmatchedMail = Item as MailItem;
+					if (unmatchedMail != null)
 					{
-						Serilog.Log.Logger.Debug("mail '{mailId}' does not match the filter", mailItem3.EntryID);
-						mailItem3.SetArchiveFlag();
-						ProcessMail(mailItem3);
+						Serilog.Log.Logger.Debug("mail '{mailId}' does not match the filter", unmatchedMail.EntryID);
+						unmatchedMail.SetArchiveFlag();
+						ProcessMail(unmatchedMail);
 					}
 					else
 					{
-						MeetingItem meetingItem2 = Item as MeetingItem;
-						if (meetingItem2 != null)
+						MeetingItem unmatchedMeeting = Item as MeetingItem;
+						if (unmatchedMeeting != null)
 						{
-							Serilog.Log.Logger.Debug("mail '{meetingId}' does not match the filter", meetingItem2.EntryID);
-							meetingItem2.SetArchiveFlag();
+							Serilog.Log.Logger.Debug("mail '{meetingId}' does not match the filter", unmatchedMeeting.EntryID);
+							unmatchedMeeting.SetArchiveFlag();
 						}
 					}
 				}
 			}
 			else
 			{
-				MailItem mailItem4 = Item as MailItem;
-				if (mailItem4 != null)
+				MailItem archivedMail = Item as MailItem;
+				if (archivedMail != null)
 				{
-					Serilog.Log.Logger.Verbose("message '{messageId}' is already archived", mailItem4.EntryID);
+					Serilog.Log.Logger.Verbose("message '{messageId}' is already archived", archivedMail.EntryID);
 				}
 				else
 				{
-					MeetingItem meetingItem3 = Item as MeetingItem;
-					if (meetingItem3 != null)
+					MeetingItem archivedMeeting = Item as MeetingItem;
+					if (archivedMeeting != null)
 					{
-						Serilog.Log.Logger.Verbose("meeting '{messageId}' is already archived", meetingItem3.EntryID);
+						Serilog.Log.Logger.Verbose("meeting '{messageId}' is already archived", archivedMeeting.EntryID);
 					}
 				}
 			}
@@ -160,11 +160,11 @@ namespace Outlook.Monitor
 			{
 				// The Deleted Items folder is taken from the store that holds the mail, not from
 				// the default store.
-				MAPIFolder defaultFolder = (mail.Parent as MAPIFolder).Store.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems);
-				if (defaultFolder != null)
+				MAPIFolder deletedItemsFolder = (mail.Parent as MAPIFolder).Store.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems);
+				if (deletedItemsFolder != null)
 				{
-					mail.Move(defaultFolder);
-					Serilog.Log.Logger.Information("moving mail '{mailId}' to deleted folder '{folder}'", mail.EntryID, defaultFolder.FullFolderPath);
+					mail.Move(deletedItemsFolder);
+					Serilog.Log.Logger.Information("moving mail '{mailId}' to deleted folder '{folder}'", mail.EntryID, deletedItemsFolder.FullFolderPath);
 				}
 			}
 			if (!_foldermodel.MoveArchivedMail)
@@ -185,12 +185,12 @@ namespace Outlook.Monitor
 
 		private void Searchworker_DoWork(object sender, DoWorkEventArgs e)
 		{
-			if (!(e.Argument is MAPIFolder fold))
+			if (!(e.Argument is MAPIFolder folder))
 			{
 				return;
 			}
 			// An error ends the scan and reaches Searchworker_RunWorkerCompleted as e.Error.
-			ProcessFolder(fold);
+			ProcessFolder(folder);
 		}
 
 		private void Searchworker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -206,16 +206,16 @@ namespace Outlook.Monitor
 			Serilog.Log.Logger.Information("Start watching for mails in folder '{folder}'", folder.FullFolderPath);
 			// The folder-level property definition lets the Items.Find restriction below refer to
 			// the custom flag.
-			if (folder.UserDefinedProperties.Find(Flags.ArchvieFlag) == null)
+			if (folder.UserDefinedProperties.Find(Flags.ArchiveFlag) == null)
 			{
-				folder.UserDefinedProperties.Add(Flags.ArchvieFlag, OlUserPropertyType.olYesNo, 1);
+				folder.UserDefinedProperties.Add(Flags.ArchiveFlag, OlUserPropertyType.olYesNo, 1);
 			}
 			Items items = folder.Items;
-			object obj = items.Find("[" + Flags.ArchvieFlag + "] <> 1");
-			while (obj != null && isrunning)
+			object item = items.Find("[" + Flags.ArchiveFlag + "] <> 1");
+			while (item != null && isrunning)
 			{
-				ArchiveItem(obj);
-				obj = items.FindNext();
+				ArchiveItem(item);
+				item = items.FindNext();
 			}
 			if (!_foldermodel.IncludeSubdirectories)
 			{
@@ -223,11 +223,11 @@ namespace Outlook.Monitor
 			}
 			// Subfolders that have their own entry in FolderConfig are left to that entry's
 			// monitor.
-			foreach (MAPIFolder folder2 in folder.Folders)
+			foreach (MAPIFolder subfolder in folder.Folders)
 			{
-				if (!FolderConfig.Instance.ContainsKey(folder2.EntryID))
+				if (!FolderConfig.Instance.ContainsKey(subfolder.EntryID))
 				{
-					ProcessFolder(folder2);
+					ProcessFolder(subfolder);
 				}
 			}
 		}
@@ -239,26 +239,25 @@ namespace Outlook.Monitor
 		/// </summary>
 		public MAPIFolder GetFolder(string folderPath)
 		{
-			MAPIFolder mAPIFolder = null;
+			MAPIFolder folder = null;
 			try
 			{
 				folderPath = folderPath.TrimStart("\\".ToCharArray());
-				string[] array = folderPath.Split("\\".ToCharArray());
-				mAPIFolder = AddinModule.CurrentInstance.OutlookApp.Application.Session.Folders[array[0]];
-				if (mAPIFolder != null)
+				string[] segments = folderPath.Split("\\".ToCharArray());
+				folder = AddinModule.CurrentInstance.OutlookApp.Application.Session.Folders[segments[0]];
+				if (folder != null)
 				{
-					for (int i = 1; i < array.Length; i++)
+					for (int i = 1; i < segments.Length; i++)
 					{
-						string item = array[i];
-						mAPIFolder = mAPIFolder.Folders[item];
+						string segment = segments[i];
+						folder = folder.Folders[segment];
 					}
 				}
-				return mAPIFolder;
+				return folder;
 			}
 			catch
 			{
-				mAPIFolder = null;
-				return mAPIFolder;
+				return null;
 			}
 		}
 
@@ -270,20 +269,20 @@ namespace Outlook.Monitor
 		{
 			if (_foldermodel.IsFiltered && item is MailItem mailItem)
 			{
-				string text = "";
+				string recipientAddresses = "";
 				// Recipients are read only when the To clause is active.
 				if (_foldermodel.Filter.To.Type != FilterType.None)
 				{
-					string text2 = "";
+					string separator = "";
 					foreach (Recipient recipient in mailItem.Recipients)
 					{
-						text += $"{text2}{GetSMTPAddress(recipient)}";
-						text2 = "; ";
+						recipientAddresses += $"{separator}{GetSMTPAddress(recipient)}";
+						separator = "; ";
 					}
 				}
-				if (ApplyFilter(mailItem.Sender?.Address ?? string.Empty, _foldermodel.Filter.From, 0) && ApplyFilter(text, _foldermodel.Filter.To, 1) && ApplyFilter(mailItem.Subject, _foldermodel.Filter.Subject, 2))
+				if (ApplyFilter(mailItem.Sender?.Address ?? string.Empty, _foldermodel.Filter.From, FROM) && ApplyFilter(recipientAddresses, _foldermodel.Filter.To, TO) && ApplyFilter(mailItem.Subject, _foldermodel.Filter.Subject, SUBJECT))
 				{
-					return ApplyFilter(mailItem.Body, _foldermodel.Filter.Content, 3);
+					return ApplyFilter(mailItem.Body, _foldermodel.Filter.Content, CONTENT);
 				}
 				return false;
 			}
@@ -324,7 +323,7 @@ namespace Outlook.Monitor
 
 		private string GetSMTPAddress(Recipient recipient)
 		{
-			return recipient.PropertyAccessor.GetProperty("http://schemas.microsoft.com/mapi/proptag/0x39FE001E").ToString();
+			return recipient.PropertyAccessor.GetProperty(PR_SMTP_ADDRESS).ToString();
 		}
 	}
 }

@@ -25,16 +25,16 @@ namespace Outlook.Monitor
 		/// on a pool thread while a change may arrive.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public bool Addfolder(string entryId, FolderModel folder)
+		public bool AddFolder(string entryId, FolderModel folderModel)
 		{
-			if (!folder.IsEnabled || Monitors.ContainsKey(entryId))
+			if (!folderModel.IsEnabled || Monitors.ContainsKey(entryId))
 			{
 				return true;
 			}
 			try
 			{
-				FolderMonitor value = new FolderMonitor(AlroDor.AddinModule.CurrentInstance.OutlookApp.Application.Session.GetFolderFromID(entryId), folder);
-				Monitors.Add(entryId, value);
+				FolderMonitor monitor = new FolderMonitor(AlroDor.AddinModule.CurrentInstance.OutlookApp.Application.Session.GetFolderFromID(entryId), folderModel);
+				Monitors.Add(entryId, monitor);
 				return true;
 			}
 			catch (Exception)
@@ -44,12 +44,12 @@ namespace Outlook.Monitor
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public void RemoveFolder(string entryid)
+		public void RemoveFolder(string entryId)
 		{
-			if (Monitors.ContainsKey(entryid))
+			if (Monitors.ContainsKey(entryId))
 			{
-				Monitors[entryid].Dispose();
-				Monitors.Remove(entryid);
+				Monitors[entryId].Dispose();
+				Monitors.Remove(entryId);
 			}
 		}
 
@@ -58,9 +58,9 @@ namespace Outlook.Monitor
 			ThreadPool.QueueUserWorkItem(delegate
 			{
 				Thread.Sleep(250);
-				foreach (KeyValuePair<string, FolderModel> item2 in FolderConfig.Instance)
+				foreach (KeyValuePair<string, FolderModel> entry in FolderConfig.Instance)
 				{
-					Addfolder(item2.Key, item2.Value);
+					AddFolder(entry.Key, entry.Value);
 				}
 			});
 			FolderConfig.Instance.FolderWatcherChanged += Instance_FolderWatcherChanged;
@@ -78,7 +78,7 @@ namespace Outlook.Monitor
 
 		/// <summary>
 		/// A changed folder is always rebuilt from its current config, so new filter settings take
-		/// effect. A folder that is now disabled stays unmonitored, because Addfolder skips it.
+		/// effect. A folder that is now disabled stays unmonitored, because AddFolder skips it.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		private void Instance_FolderWatcherChanged(object sender, FolderWatchedChangedEventArgs e)
@@ -92,11 +92,11 @@ namespace Outlook.Monitor
 			if (Monitors.ContainsKey(e.EntryId))
 			{
 				RemoveFolder(e.EntryId);
-				Addfolder(e.EntryId, FolderConfig.Instance[e.EntryId]);
+				AddFolder(e.EntryId, FolderConfig.Instance[e.EntryId]);
 			}
 			else
 			{
-				Addfolder(e.EntryId, FolderConfig.Instance[e.EntryId]);
+				AddFolder(e.EntryId, FolderConfig.Instance[e.EntryId]);
 			}
 		}
 	}

@@ -35,7 +35,7 @@ namespace Outlook.Lantalix.Extensions
             if (meetingItem == null && mailItem == null)
                 return archiveModel.Indexes.ToList();
 
-            IEnumerable<IndexViewModel> indexes = new List<IndexViewModel>();
+            List<IndexViewModel> indexes = new List<IndexViewModel>();
 
             // The index objects are changed in place, so the archive model's own indexes get the
             // fetched data too.
@@ -78,7 +78,7 @@ namespace Outlook.Lantalix.Extensions
                     }
                 }
 
-                (indexes as IList<IndexViewModel>).Add(index);
+                indexes.Add(index);
             }
 
             return indexes.ToList();

@@ -20,12 +20,12 @@ namespace Outlook.Lantalix.Extensions
             return (string)attachment.PropertyAccessor.GetProperty(property);
         }
 
-        public static bool IsEmbeddedImage(this Attachment attachment, string htmlMailbody)
+        public static bool IsEmbeddedImage(this Attachment attachment, string body)
         {
             // Counts as embedded only when the body references it as "cid:filename". The
             // comparison ignores case.
             return attachment.FileName.IsImage()
-                && htmlMailbody.ToLowerInvariant().Contains($"cid:{attachment.FileName.ToLowerInvariant()}");
+                && body.ToLowerInvariant().Contains($"cid:{attachment.FileName.ToLowerInvariant()}");
         }
 
         public static bool IsEmbeddedOLE(this Attachment attachment)

@@ -14,28 +14,28 @@ namespace Outlook.Lantalix.Extensions
         /// </summary>
         public static void CleanDefaults(this global::Lantalix.AutoStore.AutoStore autoStore)
         {
-            foreach (var docset in autoStore.DocumentSets)
+            foreach (var documentSet in autoStore.DocumentSets)
             {
-                if (docset.Template?.Name == null)
-                    docset.Template = null;
-                if (docset.Security?.Name == null)
-                    docset.Security = null;
-                if (docset.Workflow?.Name == null)
-                    docset.Workflow = null;
-                if (docset.DataProtection == "")
-                    docset.DataProtection = null;
+                if (documentSet.Template?.Name == null)
+                    documentSet.Template = null;
+                if (documentSet.Security?.Name == null)
+                    documentSet.Security = null;
+                if (documentSet.Workflow?.Name == null)
+                    documentSet.Workflow = null;
+                if (documentSet.DataProtection == "")
+                    documentSet.DataProtection = null;
 
                 var removeIndexes = new List<IndexInfo>();
-                foreach (var index in docset.Indexes)
+                foreach (var index in documentSet.Indexes)
                 {
                     if (string.IsNullOrEmpty(index.Data))
                         removeIndexes.Add(index);
                 }
                 // Removal happens in a second pass because changing Indexes while enumerating it
                 // would throw.
-                foreach (var remove in removeIndexes)
+                foreach (var index in removeIndexes)
                 {
-                    docset.Indexes.Remove(remove);
+                    documentSet.Indexes.Remove(index);
                 }
             }
         }

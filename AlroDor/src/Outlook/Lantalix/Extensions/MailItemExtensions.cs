@@ -65,7 +65,7 @@ namespace Outlook.Lantalix.Extensions
                 if (attachment.IsEmbeddedImage(mailItem.HTMLBody) || attachment.IsEmbeddedOLE())
                     continue;
 
-                var tempFileName = Path.Combine(tempDir.FullName, attachment.FileName).ToUniquefileName();
+                var tempFileName = Path.Combine(tempDir.FullName, attachment.FileName).ToUniqueFileName();
                 attachment.SaveAsFile(tempFileName);
                 fileNames.Add(tempFileName);
 
@@ -139,15 +139,15 @@ namespace Outlook.Lantalix.Extensions
                 mailitem.SaveAs(tempFile.FullName);
                 // A ReceivedTime of 1 Jan 4501 is replaced with the current time, so that date
                 // never reaches the file times.
-                var datetime = mailitem.ReceivedTime;
-                if (datetime == new DateTime(4501, 1, 1))
+                var receivedTime = mailitem.ReceivedTime;
+                if (receivedTime == new DateTime(4501, 1, 1))
                 {
-                    datetime = DateTime.Now;
+                    receivedTime = DateTime.Now;
                 }
 
-                tempFile.CreationTime = datetime;
-                tempFile.LastAccessTime = datetime;
-                tempFile.LastWriteTime = datetime;
+                tempFile.CreationTime = receivedTime;
+                tempFile.LastAccessTime = receivedTime;
+                tempFile.LastWriteTime = receivedTime;
             }
             catch
             {
@@ -169,12 +169,12 @@ namespace Outlook.Lantalix.Extensions
         /// <returns></returns>
         public static bool HasArchiveFlag(this MailItem mailItem)
         {
-            return mailItem.HasBoolFlag((Flags.ArchvieFlag));
+            return mailItem.HasBoolFlag((Flags.ArchiveFlag));
         }
 
         public static void SetArchiveFlag(this MailItem mailItem, bool flag = true)
         {
-            mailItem.SetBoolFlag(Flags.ArchvieFlag, flag);
+            mailItem.SetBoolFlag(Flags.ArchiveFlag, flag);
         }
 
         /// <summary>
@@ -220,16 +220,16 @@ namespace Outlook.Lantalix.Extensions
             return result;
         }
 
-        private static void SetBoolFlag(this MailItem mailItem, string flag, bool flagbool = true)
+        private static void SetBoolFlag(this MailItem mailItem, string flag, bool value = true)
         {
             try
             {
                 // An existing property is reused, so calling this again overwrites the value
                 // instead of adding a second one.
                 var prop = mailItem.UserProperties.Find(flag) ?? mailItem.UserProperties.Add(flag, OlUserPropertyType.olYesNo);
-                prop.Value = flagbool;
+                prop.Value = value;
                 mailItem.Save();
-                Log.Logger.Debug("set flag '{flag}' to '{value}' for mail '{mailId}'", flag, flagbool, mailItem.EntryID);
+                Log.Logger.Debug("set flag '{flag}' to '{value}' for mail '{mailId}'", flag, value, mailItem.EntryID);
             }
             catch (System.Exception ex)
             {
@@ -238,14 +238,14 @@ namespace Outlook.Lantalix.Extensions
             }
         }
 
-        private static void SetStringFlag(this MailItem mailItem, string flag, string Value)
+        private static void SetStringFlag(this MailItem mailItem, string flag, string value)
         {
             try
             {
                 var prop = mailItem.UserProperties.Find(flag) ?? mailItem.UserProperties.Add(flag, OlUserPropertyType.olText);
-                prop.Value = Value;
+                prop.Value = value;
                 mailItem.Save();
-                Log.Logger.Debug("set flag '{flag}' to '{value}' for mail '{mailId}'", flag, Value, mailItem.EntryID);
+                Log.Logger.Debug("set flag '{flag}' to '{value}' for mail '{mailId}'", flag, value, mailItem.EntryID);
             }
             catch (System.Exception ex)
             {

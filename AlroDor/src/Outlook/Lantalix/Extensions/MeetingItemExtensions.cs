@@ -15,15 +15,15 @@ namespace Outlook.Lantalix.Extensions
 		/// </summary>
 		public static int GetAttachmentCount(this MeetingItem meetingItem)
 		{
-			int num = 0;
-			foreach (Attachment attachment in ((_MeetingItem)meetingItem).Attachments)
+			int count = 0;
+			foreach (Attachment attachment in meetingItem.Attachments)
 			{
-				if (!attachment.IsEmbeddedImage(((_MeetingItem)meetingItem).Body) && !attachment.IsEmbeddedOLE())
+				if (!attachment.IsEmbeddedImage(meetingItem.Body) && !attachment.IsEmbeddedOLE())
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -32,22 +32,22 @@ namespace Outlook.Lantalix.Extensions
 		/// </summary>
 		public static Tuple<string, FileInfo> SaveMeetingInvite(this MeetingItem meetingItem)
 		{
-			FileInfo fileInfo = new FileInfo(Path.GetTempFileName());
+			FileInfo tempFile = new FileInfo(Path.GetTempFileName());
 			try
 			{
-				((_MeetingItem)meetingItem).SaveAs(fileInfo.FullName);
+				meetingItem.SaveAs(tempFile.FullName);
 				// All three timestamps take the received time, so the archived file carries the
 				// message date instead of the save date.
-				fileInfo.CreationTime = ((_MeetingItem)meetingItem).ReceivedTime;
-				fileInfo.LastAccessTime = ((_MeetingItem)meetingItem).ReceivedTime;
-				fileInfo.LastWriteTime = ((_MeetingItem)meetingItem).ReceivedTime;
-				return Tuple.Create(((_MeetingItem)meetingItem).Subject.GetFilenameFromSubject(), fileInfo);
+				tempFile.CreationTime = meetingItem.ReceivedTime;
+				tempFile.LastAccessTime = meetingItem.ReceivedTime;
+				tempFile.LastWriteTime = meetingItem.ReceivedTime;
+				return Tuple.Create(meetingItem.Subject.GetFilenameFromSubject(), tempFile);
 			}
 			catch
 			{
-				if (fileInfo.Exists)
+				if (tempFile.Exists)
 				{
-					fileInfo.Delete();
+					tempFile.Delete();
 				}
 			}
 			return null;
@@ -55,15 +55,15 @@ namespace Outlook.Lantalix.Extensions
 
 		public static ICollection<Tuple<string, FileInfo>> SaveAttachments(this MeetingItem meetingItem)
 		{
-			List<Tuple<string, FileInfo>> list = new List<Tuple<string, FileInfo>>();
-			foreach (Attachment attachment in ((_MeetingItem)meetingItem).Attachments)
+			List<Tuple<string, FileInfo>> results = new List<Tuple<string, FileInfo>>();
+			foreach (Attachment attachment in meetingItem.Attachments)
 			{
-				if (!attachment.IsEmbeddedImage(((_MeetingItem)meetingItem).Body) && !attachment.IsEmbeddedOLE())
+				if (!attachment.IsEmbeddedImage(meetingItem.Body) && !attachment.IsEmbeddedOLE())
 				{
-					list.Add(attachment.Save());
+					results.Add(attachment.Save());
 				}
 			}
-			return list;
+			return results;
 		}
 
 		/// <summary>
@@ -76,52 +76,52 @@ namespace Outlook.Lantalix.Extensions
 			{
 				return meetingItem.SaveMeetingInvite();
 			}
-			List<string> list = new List<string>();
-			DirectoryInfo directory = new DirectoryInfo(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
-			directory.CreateIfNotExists();
+			List<string> fileNames = new List<string>();
+			DirectoryInfo tempDir = new DirectoryInfo(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
+			tempDir.CreateIfNotExists();
 			// Attachments is 1-based, and removing index i shifts every later index, so the walk
 			// runs from the last index down.
-			for (int i = ((_MeetingItem)meetingItem).Attachments.Count; i >= 1; i--)
+			for (int i = meetingItem.Attachments.Count; i >= 1; i--)
 			{
-				Attachment attachment = ((_MeetingItem)meetingItem).Attachments[i];
-				if (!attachment.IsEmbeddedImage(((_MeetingItem)meetingItem).Body) && !attachment.IsEmbeddedOLE())
+				Attachment attachment = meetingItem.Attachments[i];
+				if (!attachment.IsEmbeddedImage(meetingItem.Body) && !attachment.IsEmbeddedOLE())
 				{
 					// Only the file name part is kept. The check below skips any name that would
 					// resolve outside the temp folder.
-					string text = Path.GetFullPath(Path.Combine(directory.FullName, Path.GetFileName(attachment.FileName) ?? string.Empty));
-					if (!string.Equals(Path.GetDirectoryName(text), directory.FullName.TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
+					string tempFileName = Path.GetFullPath(Path.Combine(tempDir.FullName, Path.GetFileName(attachment.FileName) ?? string.Empty));
+					if (!string.Equals(Path.GetDirectoryName(tempFileName), tempDir.FullName.TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
 					{
 						continue;
 					}
 					// Two attachments with the same name become "name.ext" and "name(1).ext", so
 					// neither overwrites the other.
-					text = text.ToUniquefileName();
-					attachment.SaveAsFile(text);
-					list.Add(text);
-					((_MeetingItem)meetingItem).Attachments.Remove(i);
+					tempFileName = tempFileName.ToUniqueFileName();
+					attachment.SaveAsFile(tempFileName);
+					fileNames.Add(tempFileName);
+					meetingItem.Attachments.Remove(i);
 				}
 			}
 			Tuple<string, FileInfo> result = meetingItem.SaveMeetingInvite();
-			foreach (string item in list)
+			foreach (string item in fileNames)
 			{
-				((_MeetingItem)meetingItem).Attachments.Add(item, OlAttachmentType.olByValue);
+				meetingItem.Attachments.Add(item, OlAttachmentType.olByValue);
 				File.Delete(item);
 			}
-			((_MeetingItem)meetingItem).Save();
+			meetingItem.Save();
 			// A non-recursive delete needs an empty folder. Each saved file was deleted above once
 			// it was re-attached.
-			directory.Delete();
+			tempDir.Delete();
 			return result;
 		}
 
 		public static bool HasArchiveFlag(this MeetingItem meetingItem)
 		{
-			return meetingItem.HasBoolFlag(Flags.ArchvieFlag);
+			return meetingItem.HasBoolFlag(Flags.ArchiveFlag);
 		}
 
 		public static void SetArchiveFlag(this MeetingItem meetingItem, bool flag = true)
 		{
-			meetingItem.SetBoolFlag(Flags.ArchvieFlag, flag);
+			meetingItem.SetBoolFlag(Flags.ArchiveFlag, flag);
 		}
 
 		public static bool HasArchiveOnSendFlag(this MeetingItem meetingItem)
@@ -145,31 +145,31 @@ namespace Outlook.Lantalix.Extensions
 		/// </summary>
 		private static bool HasBoolFlag(this MeetingItem meetingItem, string flag)
 		{
-			bool flag2 = default(bool);
-			object value = ((_MeetingItem)meetingItem).UserProperties.Find(flag)?.Value;
-			int num;
+			bool flagValue = default(bool);
+			object value = meetingItem.UserProperties.Find(flag)?.Value;
+			int result;
 			if (value is bool)
 			{
-				flag2 = (bool)value;
-				num = ((flag2 != default(bool)) ? 1 : 0);
+				flagValue = (bool)value;
+				result = ((flagValue != default(bool)) ? 1 : 0);
 			}
 			else
 			{
-				num = 0;
+				result = 0;
 			}
-			return (byte)num != 0;
+			return result != 0;
 		}
 
 		/// <summary>
 		/// Creates the olYesNo property on first use, then saves the item so the flag persists. Any
 		/// exception is discarded, so callers cannot tell whether the flag was stored.
 		/// </summary>
-		private static void SetBoolFlag(this MeetingItem meetingItem, string flag, bool flagbool = true)
+		private static void SetBoolFlag(this MeetingItem meetingItem, string flag, bool value = true)
 		{
 			try
 			{
-				(((_MeetingItem)meetingItem).UserProperties.Find(flag) ?? ((_MeetingItem)meetingItem).UserProperties.Add(flag, OlUserPropertyType.olYesNo, true, 1)).Value = flagbool;
-				((_MeetingItem)meetingItem).Save();
+				(meetingItem.UserProperties.Find(flag) ?? meetingItem.UserProperties.Add(flag, OlUserPropertyType.olYesNo, true, 1)).Value = value;
+				meetingItem.Save();
 			}
 			catch
 			{
@@ -182,11 +182,11 @@ namespace Outlook.Lantalix.Extensions
 		/// </summary>
 		private static void RemoveFlag(this MeetingItem meetingItem, string flag)
 		{
-			UserProperty userProperty = ((_MeetingItem)meetingItem).UserProperties.Find(flag);
+			UserProperty userProperty = meetingItem.UserProperties.Find(flag);
 			if (userProperty != null)
 			{
 				userProperty.Delete();
-				((_MeetingItem)meetingItem).Save();
+				meetingItem.Save();
 			}
 		}
 	}

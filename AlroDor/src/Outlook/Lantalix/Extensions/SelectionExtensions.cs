@@ -1,4 +1,3 @@
-using System.Collections;
 using Microsoft.Office.Interop.Outlook;
 
 namespace Outlook.Lantalix.Extensions
@@ -9,24 +8,24 @@ namespace Outlook.Lantalix.Extensions
 		/// Sums the visible attachments of mail and meeting items in the selection. Items of any
 		/// other type add nothing.
 		/// </summary>
-		internal static int GetAttatchmentCount(this Selection selection)
+		internal static int GetAttachmentCount(this Selection selection)
 		{
-			int num = 0;
-			foreach (object item in (IEnumerable)selection)
+			int count = 0;
+			foreach (object item in selection)
 			{
 				MailItem mailItem = item as MailItem;
 				if (mailItem != null)
 				{
-					num += mailItem.GetAttachmentCount();
+					count += mailItem.GetAttachmentCount();
 					continue;
 				}
 				MeetingItem meetingItem = item as MeetingItem;
 				if (meetingItem != null)
 				{
-					num += meetingItem.GetAttachmentCount();
+					count += meetingItem.GetAttachmentCount();
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 }

@@ -9,11 +9,11 @@ namespace Outlook.Lantalix.Extensions
 		/// An empty or whitespace subject gives "Untitled.msg". Any other subject gets ".msg"
 		/// appended and is passed through PathSanitizer with '_' as the replacement.
 		/// </summary>
-		public static string GetFilenameFromSubject(this string mailsubject)
+		public static string GetFilenameFromSubject(this string subject)
 		{
-			if (!string.IsNullOrWhiteSpace(mailsubject))
+			if (!string.IsNullOrWhiteSpace(subject))
 			{
-				return PathSanitizer.SanitizeFilename(mailsubject + ".msg", '_');
+				return PathSanitizer.SanitizeFilename(subject + ".msg", '_');
 			}
 			return "Untitled.msg";
 		}
@@ -47,17 +47,17 @@ namespace Outlook.Lantalix.Extensions
 		/// Returns the path unchanged if no file exists there. Otherwise it tries (1), (2) and so
 		/// on before the extension: when "a.pdf" and "a(1).pdf" exist, the result is "a(2).pdf".
 		/// </summary>
-		public static string ToUniquefileName(this string filename)
+		public static string ToUniqueFileName(this string filename)
 		{
 			string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(filename);
 			string extension = Path.GetExtension(filename);
 			string directoryName = Path.GetDirectoryName(filename);
-			string text = filename;
-			for (int num = 1; File.Exists(text); num++)
+			string candidate = filename;
+			for (int suffix = 1; File.Exists(candidate); suffix++)
 			{
-				text = Path.Combine(directoryName, $"{fileNameWithoutExtension}({num}){extension}");
+				candidate = Path.Combine(directoryName, $"{fileNameWithoutExtension}({suffix}){extension}");
 			}
-			return text;
+			return candidate;
 		}
 	}
 }
