@@ -49,18 +49,18 @@ namespace Outlook.Dialogs
         {
             if (!IsLoaded) return;
 
-            if (e.Item is TemplateModel tm && cbTemplategroup.SelectedItem is string tg)
+            if (e.Item is TemplateModel template && cbTemplategroup.SelectedItem is string selectedGroup)
             {
                 dynamic context = DataContext;
                 // Rejects every item when the data context carries no archive model.
                 if (!(context.ArchiveModel is Outlook.Dialogs.Models.ArchiveModel)) { e.Accepted = false; return; }
 
-                e.Accepted = string.IsNullOrEmpty(tg) ||
-                             tm.Id == Guid.Empty ||
-                             string.Equals(tg, tm.TemplateGroup, StringComparison.CurrentCultureIgnoreCase) ||
-                             string.Equals(tm.TemplateGroup, "workflow", StringComparison.OrdinalIgnoreCase) ||
-                             string.Equals(tm.TemplateGroup, "security", StringComparison.OrdinalIgnoreCase) ||
-                             string.Equals(tm.Name, "unknown", StringComparison.OrdinalIgnoreCase);
+                e.Accepted = string.IsNullOrEmpty(selectedGroup) ||
+                             template.Id == Guid.Empty ||
+                             string.Equals(selectedGroup, template.TemplateGroup, StringComparison.CurrentCultureIgnoreCase) ||
+                             string.Equals(template.TemplateGroup, "workflow", StringComparison.OrdinalIgnoreCase) ||
+                             string.Equals(template.TemplateGroup, "security", StringComparison.OrdinalIgnoreCase) ||
+                             string.Equals(template.Name, "unknown", StringComparison.OrdinalIgnoreCase);
             }
             else e.Accepted = true;
         }

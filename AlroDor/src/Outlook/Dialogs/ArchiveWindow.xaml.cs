@@ -41,35 +41,35 @@ namespace Outlook.Dialogs
             // An empty template id leaves the index list empty.
             if (ArchiveModel.SelectedTemplate == Guid.Empty) return;
 
-            RecognitionTemplateModel? rt = ArchiveModel.BaseInformation.RecognitionTemplates.FirstOrDefault(t => t.Id == ArchiveModel.SelectedTemplate);
-            if (rt == null) return;
+            RecognitionTemplateModel? recognitionTemplate = ArchiveModel.BaseInformation.RecognitionTemplates.FirstOrDefault(t => t.Id == ArchiveModel.SelectedTemplate);
+            if (recognitionTemplate == null) return;
 
             // Security and workflow always follow the new template's defaults, discarding the
             // user's earlier choice.
-            ArchiveModel.SelectedSecurityTemplate = rt.DefaultSecurityId;
-            ArchiveModel.SelectedWorkflowTemplate = rt.DefaultWorkflowId;
+            ArchiveModel.SelectedSecurityTemplate = recognitionTemplate.DefaultSecurityId;
+            ArchiveModel.SelectedWorkflowTemplate = recognitionTemplate.DefaultWorkflowId;
 
             // Protection takes the template default only when none is chosen yet, so a user's pick
             // survives template changes.
             if (ArchiveModel.SelectedDocumentProtection == Guid.Empty)
-                ArchiveModel.SelectedDocumentProtection = rt.DefaultDocumentProtectionId;
+                ArchiveModel.SelectedDocumentProtection = recognitionTemplate.DefaultDocumentProtectionId;
 
-            foreach (var i in rt.Indexes)
+            foreach (var item in recognitionTemplate.Indexes)
             {
                 Outlook.Dialogs.Models.IndexViewModel index = new Models.IndexViewModel()
                 {
-                    Name = i.Name,
-                    ExpectedFormat = i.ExpectedFormat,
-                    Informative = i.Informative,
-                    Hidden = i.Hidden,
-                    IsMultiIndex = i.IsMultiIndex,
-                    Mandatory = i.Mandatory,
-                    ReadOnly = i.ReadOnly,
-                    Fetching = i.MailIndexes,
-                    Data = (data.ContainsKey(i.Name)) ? data[i.Name] : string.Empty
+                    Name = item.Name,
+                    ExpectedFormat = item.ExpectedFormat,
+                    Informative = item.Informative,
+                    Hidden = item.Hidden,
+                    IsMultiIndex = item.IsMultiIndex,
+                    Mandatory = item.Mandatory,
+                    ReadOnly = item.ReadOnly,
+                    Fetching = item.MailIndexes,
+                    Data = (data.ContainsKey(item.Name)) ? data[item.Name] : string.Empty
                 };
 
-                i.PossibleIndexValues.ForEach(index.PossibleValues.Add);
+                item.PossibleIndexValues.ForEach(index.PossibleValues.Add);
                 ArchiveModel.Indexes.Add(index);
             }
         }

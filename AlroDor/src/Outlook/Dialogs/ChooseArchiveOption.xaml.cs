@@ -39,7 +39,7 @@ namespace Outlook.Dialogs
         }
 
 
-        private void btnArchiveMailwithAttachmentsSeperatly_Click(object sender, RoutedEventArgs e)
+        private void btnArchiveMailWithAttachmentsSeparately_Click(object sender, RoutedEventArgs e)
         {
             ArchiveOption = ArchiveOption.EmailAndAttachmentsSeperatly;
 
@@ -55,7 +55,7 @@ namespace Outlook.Dialogs
             Close();
         }
 
-        private void btnCanel_Click(object sender, RoutedEventArgs e)
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             // Cancel closes with DialogResult false, leaving ArchiveOption unchanged.
             DialogResult = false;

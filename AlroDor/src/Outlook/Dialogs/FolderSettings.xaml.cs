@@ -270,23 +270,23 @@ namespace Outlook.Dialogs
 
         private void archivecontrol_TemplateChanged(object sender, EventArgs e)
         {
-            if (DataContext is not FolderModel Model)
+            if (DataContext is not FolderModel folderModel)
             {
                 return;
             }
             // Keep the index values the user already typed, keyed by name, so a template switch
             // reuses data for indexes that share a name; duplicate names in the old list would
             // make ToDictionary throw.
-            var currentValues = Model.ArchiveModel.Indexes.ToDictionary(d => d.Name, d => d.Data);
-            Model.ArchiveModel.Indexes.Clear();
+            var currentValues = folderModel.ArchiveModel.Indexes.ToDictionary(d => d.Name, d => d.Data);
+            folderModel.ArchiveModel.Indexes.Clear();
             // The list is already cleared here, so choosing no template leaves the folder with no
             // indexes at all.
-            if (Model.ArchiveModel.SelectedTemplate == Guid.Empty)
+            if (folderModel.ArchiveModel.SelectedTemplate == Guid.Empty)
             {
                 return;
             }
 
-            var recTemplate = Model.ArchiveModel.BaseInformation.RecognitionTemplates.FirstOrDefault(t => t.Id == Model.ArchiveModel.SelectedTemplate);
+            var recTemplate = folderModel.ArchiveModel.BaseInformation.RecognitionTemplates.FirstOrDefault(t => t.Id == folderModel.ArchiveModel.SelectedTemplate);
             if (recTemplate == null)
             {
                 return;
@@ -294,19 +294,19 @@ namespace Outlook.Dialogs
 
             // Template defaults only fill empty selections; a security, workflow or protection
             // choice already made survives a template change.
-            if (Model.ArchiveModel.SelectedSecurityTemplate == Guid.Empty)
+            if (folderModel.ArchiveModel.SelectedSecurityTemplate == Guid.Empty)
             {
-                Model.ArchiveModel.SelectedSecurityTemplate = recTemplate.DefaultSecurityId;
+                folderModel.ArchiveModel.SelectedSecurityTemplate = recTemplate.DefaultSecurityId;
             }
 
-            if (Model.ArchiveModel.SelectedWorkflowTemplate == Guid.Empty)
+            if (folderModel.ArchiveModel.SelectedWorkflowTemplate == Guid.Empty)
             {
-                Model.ArchiveModel.SelectedWorkflowTemplate = recTemplate.DefaultWorkflowId;
+                folderModel.ArchiveModel.SelectedWorkflowTemplate = recTemplate.DefaultWorkflowId;
             }
 
-            if (Model.ArchiveModel.SelectedDocumentProtection == Guid.Empty)
+            if (folderModel.ArchiveModel.SelectedDocumentProtection == Guid.Empty)
             {
-                Model.ArchiveModel.SelectedDocumentProtection = recTemplate.DefaultDocumentProtectionId;
+                folderModel.ArchiveModel.SelectedDocumentProtection = recTemplate.DefaultDocumentProtectionId;
             }
 
             foreach (IndexModel? item in recTemplate.Indexes)
@@ -324,7 +324,7 @@ namespace Outlook.Dialogs
                     Data = currentValues.TryGetValue(item.Name, out var v) ? v : string.Empty
                 };
                 item.PossibleIndexValues.ForEach(index.PossibleValues.Add);
-                Model.ArchiveModel.Indexes.Add(index);
+                folderModel.ArchiveModel.Indexes.Add(index);
             }
         }
 

@@ -36,14 +36,14 @@ namespace Outlook.Dialogs
             Model = new OptionsModel();
             archiveModel = new ArchiveModel();
 
-            var recognitions = this.FindResource(templatesviewsource_name) as CollectionViewSource;
-            var groups = this.FindResource(groupsviewsource_name) as CollectionViewSource;
+            var templatesViewSource = this.FindResource(templatesviewsource_name) as CollectionViewSource;
+            var groupsViewSource = this.FindResource(groupsviewsource_name) as CollectionViewSource;
 
-            recognitions.Source = archiveModel.BaseInformation.RecognitionTemplates;
-            groups.Source = archiveModel.BaseInformation.TemplateGroups;
+            templatesViewSource.Source = archiveModel.BaseInformation.RecognitionTemplates;
+            groupsViewSource.Source = archiveModel.BaseInformation.TemplateGroups;
             DataContext = Model;
             appsettings = settings;
-            Model.ArchiveOnSendButtoinClicked = appsettings.ArchiveOnSaveOrSend;
+            Model.ArchiveOnSaveOrSend = appsettings.ArchiveOnSaveOrSend;
             Model.ShowArchiveWindow = appsettings.ShowArchiveWindow;
             Model.WatchFolder = appsettings.WatchFolder;
             Model.DefaultTemplate = appsettings.DefaultTemplate;
@@ -51,7 +51,7 @@ namespace Outlook.Dialogs
             // The archive-on-send option is shown only when the settings source is Outlook,
             // compared case-insensitively.
             if (!string.Equals(appsettings.Source, "Outlook", StringComparison.OrdinalIgnoreCase))
-                chkbarchiveoSend.Visibility = Visibility.Collapsed;
+                chkArchiveOnSend.Visibility = Visibility.Collapsed;
 
             // The template view is refreshed after the group is selected, so the filter runs for
             // that group before the default template is selected.
@@ -71,7 +71,7 @@ namespace Outlook.Dialogs
             {
                 Directory.CreateDirectory(Model.WatchFolder);
                 appsettings.WatchFolder = Model.WatchFolder;
-                appsettings.ArchiveOnSaveOrSend = Model.ArchiveOnSendButtoinClicked;
+                appsettings.ArchiveOnSaveOrSend = Model.ArchiveOnSaveOrSend;
                 appsettings.ShowArchiveWindow = Model.ShowArchiveWindow;
                 appsettings.DefaultTemplate = Model.DefaultTemplate;
                 appsettings.DefaultTemplateGroup = Model.DefaultTemplateGroup;
@@ -122,7 +122,7 @@ namespace Outlook.Dialogs
             if (!IsLoaded)
                 return;
             (this.FindResource(templatesviewsource_name) as CollectionViewSource)?.View?.Refresh();
-            Model.DefaultTemplateGroup = (string) cmbTemplateGroups.SelectedValue.ToString();
+            Model.DefaultTemplateGroup = cmbTemplateGroups.SelectedValue.ToString();
         }
 
         /// <summary>
@@ -130,16 +130,16 @@ namespace Outlook.Dialogs
         /// Templates with an empty Id also pass. Otherwise a template passes if it is in the
         /// selected group (case-insensitive) or in the workflow, security or unknown groups.
         /// </summary>
-        private void Recognitionsviewsource_Filter(object sender, FilterEventArgs e)
+        private void Templatesviewsource_Filter(object sender, FilterEventArgs e)
         {
             // Skip the sercurity and show all
             // Must be one of the templateGroups
 
             // Only return ones that is in the current template group
 
-            if (e.Item is TemplateModel templateModellist && cmbTemplateGroups.SelectedItem is string grp)
+            if (e.Item is TemplateModel template && cmbTemplateGroups.SelectedItem is string selectedGroup)
             {
-                if (string.IsNullOrEmpty(grp) || templateModellist.Id == Guid.Empty)
+                if (string.IsNullOrEmpty(selectedGroup) || template.Id == Guid.Empty)
                 {
                     // No group selected (early startup)
                     e.Accepted = true;
@@ -150,7 +150,7 @@ namespace Outlook.Dialogs
                     e.Accepted = false;
                     return;
                 }
-                e.Accepted = string.Equals(templateModellist.TemplateGroup, model.BaseInformation.TemplateGroups.Find(x => string.Equals(grp, x, StringComparison.CurrentCultureIgnoreCase)), StringComparison.CurrentCultureIgnoreCase) || string.Equals(templateModellist.TemplateGroup, "workflow", StringComparison.OrdinalIgnoreCase) || string.Equals(templateModellist.TemplateGroup, "security", StringComparison.OrdinalIgnoreCase) || string.Equals(templateModellist.TemplateGroup, "unknown", StringComparison.OrdinalIgnoreCase);
+                e.Accepted = string.Equals(template.TemplateGroup, model.BaseInformation.TemplateGroups.Find(x => string.Equals(selectedGroup, x, StringComparison.CurrentCultureIgnoreCase)), StringComparison.CurrentCultureIgnoreCase) || string.Equals(template.TemplateGroup, "workflow", StringComparison.OrdinalIgnoreCase) || string.Equals(template.TemplateGroup, "security", StringComparison.OrdinalIgnoreCase) || string.Equals(template.TemplateGroup, "unknown", StringComparison.OrdinalIgnoreCase);
                 return;
             }
             else

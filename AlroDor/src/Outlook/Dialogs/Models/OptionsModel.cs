@@ -7,20 +7,20 @@ namespace Outlook.Dialogs.Models
     /// </summary>
     public class OptionsModel : BaseNotifyModel
     {
-        private bool _archiveOnSendButtoinClicked;
+        private bool _archiveOnSaveOrSend;
         private bool _showArchiveWindow;
         private string _watchFolder;
         private Guid _defaultTemplate;
         private string _defaultTemplateGroup;
 
-        public bool ArchiveOnSendButtoinClicked
+        public bool ArchiveOnSaveOrSend
         {
-            get => _archiveOnSendButtoinClicked;
+            get => _archiveOnSaveOrSend;
             set
             {
-                if (value == _archiveOnSendButtoinClicked)
+                if (value == _archiveOnSaveOrSend)
                     return;
-                _archiveOnSendButtoinClicked = value;
+                _archiveOnSaveOrSend = value;
                 NotifyPropertyChanged();
             }
         }
