@@ -105,10 +105,9 @@ namespace Lantalix.OfficeConnector.Settings
         {
             get
             {
-                var defaultTemplateGuidEmpty = Guid.Empty;
                 // Throws FormatException if the stored text is not a GUID. An absent key yields
                 // the all-zero GUID.
-                return Guid.Parse(GetSetting(nameof(DefaultTemplate), defaultTemplateGuidEmpty.ToString()));
+                return Guid.Parse(GetSetting(nameof(DefaultTemplate), Guid.Empty.ToString()));
             }
             set => SetSetting(nameof(DefaultTemplate), value.ToString());
         }

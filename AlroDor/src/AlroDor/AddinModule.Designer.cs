@@ -11,7 +11,7 @@ namespace AlroDor
         private AddinExpress.MSO.ADXRibbonContextMenu ctxOutlookFolderMenu;
         private AddinExpress.MSO.ADXRibbonButton ctxbtnStartStopWatcher;
         private AddinExpress.MSO.ADXRibbonButton ctxbtnConfigureWatcher;
-        private AddinExpress.MSO.ADXRibbonContextMenu ctxOuutlookMailItem;
+        private AddinExpress.MSO.ADXRibbonContextMenu ctxOutlookMailItem;
         private AddinExpress.MSO.ADXRibbonButton ctxcmdArchiveMail;
         private AddinExpress.MSO.ADXRibbonMenuSeparator adxRibbonMenuSeparator1;
         private AddinExpress.MSO.ADXRibbonTab WordMainRibbon;
@@ -50,7 +50,7 @@ namespace AlroDor
             this.ctxOutlookFolderMenu = new AddinExpress.MSO.ADXRibbonContextMenu(this.components);
             this.ctxbtnStartStopWatcher = new AddinExpress.MSO.ADXRibbonButton(this.components);
             this.ctxbtnConfigureWatcher = new AddinExpress.MSO.ADXRibbonButton(this.components);
-            this.ctxOuutlookMailItem = new AddinExpress.MSO.ADXRibbonContextMenu(this.components);
+            this.ctxOutlookMailItem = new AddinExpress.MSO.ADXRibbonContextMenu(this.components);
             this.ctxcmdArchiveMail = new AddinExpress.MSO.ADXRibbonButton(this.components);
             this.adxRibbonMenuSeparator2 = new AddinExpress.MSO.ADXRibbonMenuSeparator(this.components);
             this.adxRibbonMenuSeparator1 = new AddinExpress.MSO.ADXRibbonMenuSeparator(this.components);
@@ -92,7 +92,7 @@ namespace AlroDor
             this.FolderWatcherSettings.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.FolderWatcherSettings.Ribbons = (AddinExpress.MSO.ADXRibbons)419530623L;
             this.FolderWatcherSettings.Size = AddinExpress.MSO.ADXRibbonXControlSize.Large;
-            this.FolderWatcherSettings.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.FolderWatcherSettings_OnClick_1);
+            this.FolderWatcherSettings.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.FolderWatcherSettings_OnClick);
 
             resources.ApplyResources(this.OutlookMainRibbon, "OutlookMainRibbon");
             this.OutlookMainRibbon.Controls.Add(this.adxRibbonGroup1);
@@ -126,7 +126,7 @@ namespace AlroDor
             this.ctxbtnStartStopWatcher.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.ctxbtnStartStopWatcher.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookExplorer;
             this.ctxbtnStartStopWatcher.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.ctxbtnStartStopWatcher_OnClick);
-            this.ctxbtnStartStopWatcher.PropertyChanging += new AddinExpress.MSO.ADXRibbonPropertyChanging_EventHandler(this.ctxbtnStartStopWatcher_GetCaption);
+            this.ctxbtnStartStopWatcher.PropertyChanging += new AddinExpress.MSO.ADXRibbonPropertyChanging_EventHandler(this.ctxbtnStartStopWatcher_PropertyChanging);
 
             resources.ApplyResources(this.ctxbtnConfigureWatcher, "ctxbtnConfigureWatcher");
             this.ctxbtnConfigureWatcher.Glyph = global::AlroDor.Properties.Resources.LantaLix;
@@ -135,12 +135,12 @@ namespace AlroDor
             this.ctxbtnConfigureWatcher.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookExplorer;
             this.ctxbtnConfigureWatcher.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.ctxbtnConfigureWatcher_OnClick);
 
-            this.ctxOuutlookMailItem.ContextMenuNames.AddRange(new string[] { "Outlook.Explorer.ContextMenuMailItem" });
-            this.ctxOuutlookMailItem.Controls.Add(this.ctxcmdArchiveMail);
-            this.ctxOuutlookMailItem.Controls.Add(this.adxRibbonMenuSeparator2);
-            this.ctxOuutlookMailItem.Controls.Add(this.adxRibbonMenuSeparator1);
-            this.ctxOuutlookMailItem.Controls.Add(this.adxMarkAsUnArchived);
-            this.ctxOuutlookMailItem.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookExplorer;
+            this.ctxOutlookMailItem.ContextMenuNames.AddRange(new string[] { "Outlook.Explorer.ContextMenuMailItem" });
+            this.ctxOutlookMailItem.Controls.Add(this.ctxcmdArchiveMail);
+            this.ctxOutlookMailItem.Controls.Add(this.adxRibbonMenuSeparator2);
+            this.ctxOutlookMailItem.Controls.Add(this.adxRibbonMenuSeparator1);
+            this.ctxOutlookMailItem.Controls.Add(this.adxMarkAsUnArchived);
+            this.ctxOutlookMailItem.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookExplorer;
 
             resources.ApplyResources(this.ctxcmdArchiveMail, "ctxcmdArchiveMail");
             this.ctxcmdArchiveMail.Glyph = global::AlroDor.Properties.Resources.LantaLix;
@@ -207,7 +207,7 @@ namespace AlroDor
             this.btnSendAndArchive.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.btnSendAndArchive.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookMailRead | AddinExpress.MSO.ADXRibbons.msrOutlookMailCompose | AddinExpress.MSO.ADXRibbons.msrExcelWorkbook | AddinExpress.MSO.ADXRibbons.msrWordDocument | AddinExpress.MSO.ADXRibbons.msrPowerPointPresentation;
             this.btnSendAndArchive.Size = AddinExpress.MSO.ADXRibbonXControlSize.Large;
-            this.btnSendAndArchive.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.btnSendAndArchive_OnClick_1);
+            this.btnSendAndArchive.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.btnSendAndArchive_OnClick);
 
             resources.ApplyResources(this, "$this");
             this.HandleShortcuts = true;

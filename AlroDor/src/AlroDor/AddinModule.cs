@@ -186,9 +186,9 @@ namespace AlroDor
         /// <summary>
         /// Any IconState other than Active and InActive leaves the button state unchanged.
         /// </summary>
-        private void DocumentArchiver_SetButtonVisibility(object sender, Lantalix.IconState iconstate)
+        private void DocumentArchiver_SetButtonVisibility(object sender, Lantalix.IconState iconState)
         {
-            switch (iconstate)
+            switch (iconState)
             {
                 case Lantalix.IconState.Active:
                     saveAndArchiveDoc.Enabled = true;
@@ -204,21 +204,21 @@ namespace AlroDor
         {
             // The first host that exposes language settings wins; only one typed host property is
             // non-null because each is a cast of the same HostApplication.
-            var documentLanguageSettings = WordApp?.LanguageSettings ?? OutlookApp?.LanguageSettings ?? WordApp?.LanguageSettings ?? ExcelApp?.LanguageSettings ?? PowerPointApp?.LanguageSettings;
-            if (documentLanguageSettings == null)
+            var languageSettings = WordApp?.LanguageSettings ?? OutlookApp?.LanguageSettings ?? ExcelApp?.LanguageSettings ?? PowerPointApp?.LanguageSettings;
+            if (languageSettings == null)
                 return 0;
 
             try
             {
                 // The ID asked for is the Office user-interface language, not the editing language
                 // of the document.
-                return documentLanguageSettings.get_LanguageID(Microsoft.Office.Core.MsoAppLanguageID.msoLanguageIDUI);
+                return languageSettings.get_LanguageID(Microsoft.Office.Core.MsoAppLanguageID.msoLanguageIDUI);
             }
             finally
             {
                 // The LanguageSettings COM object is released even if reading the ID throws, so
                 // Office does not hold a reference to it after startup.
-                Marshal.ReleaseComObject(documentLanguageSettings);
+                Marshal.ReleaseComObject(languageSettings);
             }
         }
 
@@ -288,9 +288,7 @@ namespace AlroDor
 
         private void ctxbtnConfigureWatcher_OnClick(object sender, IRibbonControl control, bool pressed)
         {
-            var context = control.Context;
-
-            if (!(context is Microsoft.Office.Interop.Outlook.MAPIFolder folder))
+            if (!(control.Context is Microsoft.Office.Interop.Outlook.MAPIFolder folder))
                 return;
 
             // Showing the folder settings dialog is retried through Retry.Do, so a transient
@@ -316,7 +314,7 @@ namespace AlroDor
         /// Sets the image and tooltip of the start/stop button from the folder's current watch
         /// state; any error is swallowed so the context menu still opens.
         /// </summary>
-        private void ctxbtnStartStopWatcher_GetCaption(object sender, ADXRibbonPropertyChangingEventArgs e)
+        private void ctxbtnStartStopWatcher_PropertyChanging(object sender, ADXRibbonPropertyChangingEventArgs e)
         {
             try
             {
@@ -337,7 +335,7 @@ namespace AlroDor
             catch { }
         }
 
-        private void FolderWatcherSettings_OnClick_1(object sender, IRibbonControl control, bool pressed)
+        private void FolderWatcherSettings_OnClick(object sender, IRibbonControl control, bool pressed)
         {
             Extensions.Retry.Do(() => DialogManager.ShowFolderSettings());
         }
@@ -373,7 +371,7 @@ namespace AlroDor
                 e.Value = mailItem.HasArchiveFlag();
         }
 
-        private void btnSendAndArchive_OnClick_1(object sender, IRibbonControl control, bool pressed)
+        private void btnSendAndArchive_OnClick(object sender, IRibbonControl control, bool pressed)
         {
             // Only a mail item open in the active inspector can be sent this way; with no
             // inspector or another item type the click does nothing.

@@ -22,13 +22,13 @@ namespace AlroDor.Extensions
                 try
                 {
                     // A missing name is expected as ArgumentException, which falls through to Add.
-                    var documentp = properties[name];
+                    var property = properties[name];
                     // A stored value of another type fails the cast. That exception is not caught.
                     // Office keeps a Float property as a double, so a float is converted back.
-                    var docv = (T)(typeof(T) == typeof(float) ? Convert.ChangeType(documentp.Value, typeof(T)) : documentp.Value);
-                    if (!docv.Equals(value))
+                    var storedValue = (T)(typeof(T) == typeof(float) ? Convert.ChangeType(property.Value, typeof(T)) : property.Value);
+                    if (!storedValue.Equals(value))
                     {
-                        documentp.Value = value;
+                        property.Value = value;
                     }
                     return value;
                 }

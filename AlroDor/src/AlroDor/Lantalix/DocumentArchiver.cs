@@ -23,7 +23,7 @@ internal abstract class DocumentArchiver<TApplication> : IDocumentArchiver, IDis
     /// <summary>
     /// Every application stores its document key under this same property name.
     /// </summary>
-    protected string UniqueKeyCustomProperty => $"UniqueKeyCustomProperty";
+    protected string UniqueKeyCustomProperty => "UniqueKeyCustomProperty";
 
     /// <summary>
     /// Maps a document key to its archived flag. The map lives only as long as this instance.
@@ -113,7 +113,7 @@ internal abstract class DocumentArchiver<TApplication> : IDocumentArchiver, IDis
             archiveModel.ArchiveOption = ArchiveOption.Document;
 
             return AutomationProcessor.Instance.SaveAutostore(
-                (object)tempfile,
+                tempfile,
                 archiveModel,
                 _settings);
         }

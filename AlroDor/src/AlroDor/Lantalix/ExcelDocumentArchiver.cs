@@ -60,14 +60,14 @@ namespace AlroDor.Lantalix
         /// </summary>
         protected override void SaveCopyTo(FileInfo file)
         {
-            ((Excel.Workbook)Application.ActiveWorkbook).SaveCopyAs(file.FullName);
+            Application.ActiveWorkbook.SaveCopyAs(file.FullName);
         }
 
         protected override bool SaveDocument(out string? filename)
         {
             // Unlike Word and PowerPoint, this does not check Saved first. A workbook with a path
             // is saved every time.
-            if (string.IsNullOrEmpty(((Excel.Workbook)Application.ActiveWorkbook).Path))
+            if (string.IsNullOrEmpty(Application.ActiveWorkbook.Path))
             {
                 var dlg = new SaveFileDialog
                 {
@@ -77,7 +77,7 @@ namespace AlroDor.Lantalix
                 // dialog ends the archive.
                 if (dlg.ShowDialog() == DialogResult.OK && dlg.FileName != string.Empty)
                 {
-                    ((Excel.Workbook)Application.ActiveWorkbook).SaveAs(dlg.FileName, AccessMode: XlSaveAsAccessMode.xlNoChange);
+                    Application.ActiveWorkbook.SaveAs(dlg.FileName, AccessMode: XlSaveAsAccessMode.xlNoChange);
                 }
                 else
                 {
@@ -89,7 +89,7 @@ namespace AlroDor.Lantalix
             {
                 try
                 {
-                    ((Excel.Workbook)Application.ActiveWorkbook).Save();
+                    Application.ActiveWorkbook.Save();
                 }
                 catch (System.Runtime.InteropServices.COMException)
                 {
@@ -100,7 +100,7 @@ namespace AlroDor.Lantalix
             }
 
             // Read after saving, so a Save As returns the new file name.
-            filename = ((Excel.Workbook)Application.ActiveWorkbook).Name;
+            filename = Application.ActiveWorkbook.Name;
             return true;
         }
     }
