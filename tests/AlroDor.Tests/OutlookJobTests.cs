@@ -92,10 +92,10 @@ namespace AlroDor.Tests
             Assert.True((bool)ConfigFile()[folder.EntryID]["IsEnabled"]);
             WaitFor(() => present.HasArchiveFlag());
             Assert.Single(Packages());
-            Assert.Equal("Stop Watcher", Module.GetPropertyValue(button, ADXRibbonControlPropertyType.rcpImage, folder));
-            Assert.IsType<Icon>(Module.GetPropertyValue(button, ADXRibbonControlPropertyType.rcpSuperTip, folder));
+            Assert.Equal("Stop Watcher", Module.GetPropertyValue(button, ADXRibbonControlPropertyType.rcpSuperTip, folder));
+            Assert.IsType<Icon>(Module.GetPropertyValue(button, ADXRibbonControlPropertyType.rcpImage, folder));
             Module.Click(button, folder);
-            Assert.Equal("Start Watcher", Module.GetPropertyValue(button, ADXRibbonControlPropertyType.rcpImage, folder));
+            Assert.Equal("Start Watcher", Module.GetPropertyValue(button, ADXRibbonControlPropertyType.rcpSuperTip, folder));
             var later = (MailItem)App.Deliver("Inbox\\Watched", false, "ann@example.com", "bob@example.com", "Later", "Body");
             Assert.False(later.HasArchiveFlag());
         }

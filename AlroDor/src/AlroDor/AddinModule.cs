@@ -324,11 +324,11 @@ namespace AlroDor
                 switch (e.PropertyType)
                 {
                     case ADXRibbonControlPropertyType.rcpImage:
-                        e.Value = FolderConfig.Instance.IsWatched(folder.EntryID) ? Properties.Resources.StopWatcher : Properties.Resources.StartWatcher;
+                        e.Value = FolderConfig.Instance.IsWatched(folder.EntryID) ? Properties.Resources.ActiveFolder : Properties.Resources.InactiveFolder;
                         break;
 
                     case ADXRibbonControlPropertyType.rcpSuperTip:
-                        e.Value = FolderConfig.Instance.IsWatched(folder.EntryID) ? Properties.Resources.ActiveFolder : Properties.Resources.InactiveFolder;
+                        e.Value = FolderConfig.Instance.IsWatched(folder.EntryID) ? Properties.Resources.StopWatcher : Properties.Resources.StartWatcher;
                         break;
                 }
             }
